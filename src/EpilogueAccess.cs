@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[System.Serializable]
+public class EpilogueAccess : MonoBehaviour {
+	public EpilogueAccess () {
+	}
+	
+	public void Start () {
+	}
+}
