@@ -31,7 +31,7 @@ public class HelpSlide : Slide, IColorizable
     private float currentAngle;
     private float maxDeltas;
 
-    public override void Init(Hud hud)
+    public virtual void Init(Hud hud)
     {
         this.hud = hud;
     }

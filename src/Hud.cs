@@ -202,4 +202,18 @@ public class Hud : MonoBehaviour
 		if (GameObject.Find("Scrubber"))
 			GameObject.Find("Scrubber").SendMessage("StepBackward");
 	}
+
+	public virtual IEnumerator Win() { yield break; }
+	public virtual void GameOver(SimulationSlide simulationSlide) {}
+	public virtual void HandleSplicesExhaustedPopup(int count) {}
+	public virtual void HandleSplicesExhaustedPopupMutate() {}
+	public virtual IEnumerator ShowLevelCompleteScreen(bool isSequenceComplete) { yield break; }
+	public virtual int AddNodeToParent(Node node, Transform parent) { return 0; }
+	public virtual void OnGUI() {}
+	public virtual IEnumerator SaveSequence() { yield break; }
+	public virtual void Reload() {}
+	public virtual void SetFilename(string filename) {}
+	public virtual void DoneEditing() {}
+	public virtual void NewLevel() {}
+	public virtual IEnumerator GenerateSequence() { yield break; }
 }

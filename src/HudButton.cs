@@ -43,4 +43,15 @@ public class HudButton : MonoBehaviour
 		this.gameObject.active = false;
 		this.gameObject.SetActiveRecursively(false);
 	}
+
+	public virtual void Start() {}
+	public virtual void Awake() {}
+	public virtual void OnEnable() {}
+	public virtual void OnDisable() {}
+	public virtual void OnDestroy() {}
+	public virtual void OnMouseExit() {}
+	public virtual void UpdateColor() {}
+	public virtual void OnPaletteChanged(Palette palette) {}
+	public virtual void OnSlideActivate() {}
+	public virtual void OnSlideDeactivate() {}
 }

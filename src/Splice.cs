@@ -145,11 +145,10 @@ public class Splice : Managers {
 				if(sequence == null && PlatformManager.Cloud.GetInt("GameFinished") == 1) {
 					Slides.simulationSlide.Clear();
 					// The epilogue helix has its own ending slide. A demo build overrides either
-					// choice with DemoOver.
-					Slide slide = (slidesList == Slides.epilogueSlides)
-									? Slides.NewSlide("EpilogueOver")
-									: Slides.NewSlide("GameOver");
-					if(Platform.defaultBuildType == BuildType.Demo) slide = Slides.NewSlide("DemoOver");
+					// choice with DemoOver; only the chosen slide is created.
+					Slide slide = Slides.NewSlide((Platform.defaultBuildType == BuildType.Demo) ? "DemoOver"
+									: (slidesList == Slides.epilogueSlides) ? "EpilogueOver"
+									: "GameOver");
 					Slides.InsertSlide(slide, n2 + 1, slidesList);
 					Slides.PositionSlides();
 					Slides.ViewSlide(slide, true);
@@ -253,8 +252,8 @@ public class Splice : Managers {
 			yield return new WaitForSeconds(swoopLength);
 		}
 		Slides.ViewSlide(0, true);
-		// Stops only coroutines started by name with this string on this component.
-		StopCoroutine("UpdateCreditsPositions");
+		// CreditRoll started the scrolling by name on itself, so it is stopped there.
+		creditRoll.StopCoroutine("UpdateCreditsPositions");
 		Splice.FadePrimitives(creditRoll.alphaScreen.gameObject, 0, 5);
 		yield return new WaitForSeconds(2);
 		SwitchHelix();

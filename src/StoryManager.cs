@@ -11,11 +11,11 @@ public class StoryManager : MonoBehaviour {
 
     public virtual void InitializingLevel(Level level) {
         // Sequence.i.j
-        Say(string.Format("Initializing Sequence.{0:00}.{1:000}", level.sequence.id + 1, level.id + 1));
+        Say(string.Format("Initializing Sequence.{0:00}.{1:000}", level.sequenceId + 1, level.id + 1));
     }
 
     public virtual void LevelComplete(Level level) {
-        Say(string.Format("Sequence.{0:00}.{1:000} Complete", level.sequence.id + 1, level.id + 1));
+        Say(string.Format("Sequence.{0:00}.{1:000} Complete", level.sequenceId + 1, level.id + 1));
     }
 
     public virtual void Say(string text) {

@@ -1,0 +1,4 @@
+public interface IColorizable
+{
+	void OnPaletteChanged(Palette palette);
+}

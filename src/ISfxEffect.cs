@@ -1,0 +1,4 @@
+public interface ISfxEffect
+{
+	Sfx ApplyEffect(Sfx sfx);
+}

@@ -1,0 +1,5 @@
+public enum LevelCompleteSoundType
+{
+	SEQUENCE,
+	LEVEL
+}

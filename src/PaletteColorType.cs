@@ -1,0 +1,5 @@
+[System.Serializable]
+public enum PaletteColorType
+{
+	AMBIENT, BG_PRIMARY, BG_SECONDARY, BG_TERTIARY, UI_PRIMARY, UI_SECONDARY, GAME_PRIMARY, GAME_SECONDARY
+}

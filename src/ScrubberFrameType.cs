@@ -1,0 +1,7 @@
+public enum ScrubberFrameType
+{
+	INITIAL,
+	SPLICE,
+	OVERSPLICE,
+	MUTATE
+}

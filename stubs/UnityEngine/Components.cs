@@ -1,0 +1,131 @@
+// Stand-in for the Unity 3.x engine: the visual and audio parts (renderers, materials, textures, text, audio, animation, particles, gizmos), which only hold their values.
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	/// <summary>Host-made assets: new Material("Name"), new Material(other).</summary>
+	public class Material : Object {
+		public Color color = Color.white;
+		public Texture mainTexture;
+		public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
+		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		public Material(string name) { this.name = name; }
+		public Material(Material source) {
+			name = source.name;
+			color = source.color;
+			mainTexture = source.mainTexture;
+			mainTextureOffset = source.mainTextureOffset;
+			mainTextureScale = source.mainTextureScale;
+			colors = new Dictionary<string, Color>(source.colors);
+		}
+		/// <summary>"_Color" is the main color.</summary>
+		public void SetColor(string propertyName, Color value) {
+			if (propertyName == "_Color") color = value; else colors[propertyName] = value;
+		}
+		public Color GetColor(string propertyName) =>
+			propertyName == "_Color" ? color : colors.TryGetValue(propertyName, out Color c) ? c : new Color(0, 0, 0, 0);
+	}
+
+	public class Texture : Object { }
+
+	public class Texture2D : Texture {
+		readonly Color[] pixels;
+		readonly int width;
+		public Texture2D(int width, int height) { this.width = width; pixels = new Color[width * height]; }
+		public void SetPixel(int x, int y, Color color) => pixels[y * width + x] = color;
+		public void Apply() { }
+	}
+
+	/// <summary>Host-made: new TextAsset("name", "text").</summary>
+	public class TextAsset : Object {
+		public string text;
+		public TextAsset(string name, string text) { this.name = name; this.text = text; }
+	}
+
+	public class Renderer : Component {
+		public bool enabled = true;
+		[SerializeField] internal Material _material;
+		bool instanced;
+		/// <summary>Like Unity: the first get makes this renderer its own copy of the shared material.</summary>
+		public Material material {
+			get {
+				if (!instanced) { _material = _material is null ? new Material("Default") : new Material(_material); instanced = true; }
+				return _material;
+			}
+			set { _material = value; instanced = true; }
+		}
+		public Material sharedMaterial { get => _material; set { _material = value; instanced = false; } }
+		/// <summary>The world box of a unit mesh under the transform.</summary>
+		public Bounds bounds => BoxCollider.WorldBox(transform, Vector3.zero, Vector3.one);
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	/// <summary>Keeps its text for the screen command.</summary>
+	[RequireComponent(typeof(MeshRenderer))]
+	public class TextMesh : Component {
+		public string text = "";
+	}
+
+	/// <summary>Host-made: new AudioClip("name", seconds).</summary>
+	public class AudioClip : Object {
+		public float length;
+		public AudioClip(string name, float length) { this.name = name; this.length = length; }
+	}
+
+	/// <summary>No sound: Play marks the clip as playing for its length (or until Stop when looping).</summary>
+	public class AudioSource : Behaviour {
+		public AudioClip clip;
+		public bool loop;
+		public float volume = 1f, pitch = 1f, time, minDistance = 1f;
+		double playedAt = double.NaN;
+		public void Play() => playedAt = Engine.time;
+		public void Play(ulong delay) => Play();
+		public void Stop() => playedAt = double.NaN;
+		public bool isPlaying => !double.IsNaN(playedAt) && !(clip is null) && (loop || Engine.time - playedAt < clip.length);
+	}
+
+	public class AudioListener : Behaviour {
+		public static float volume = 1f;
+		public static bool pause;
+	}
+
+	/// <summary>Host-made: new AnimationClip("name", seconds).</summary>
+	public class AnimationClip : Object {
+		public float length;
+		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
+	}
+
+	/// <summary>No animation runs: the clips are held by name (AddClip, which also makes the first clip the default
+	/// `clip` when none is set, for the host).</summary>
+	public class Animation : Behaviour {
+		public AnimationClip clip;
+		[SerializeField] List<AnimationClip> clips = new List<AnimationClip>();
+		public void AddClip(AnimationClip clip, string newName) {
+			clips.Add(clip.name == newName ? clip : new AnimationClip(newName, clip.length));
+			this.clip ??= clip;
+		}
+		/// <summary>True when a clip of that name is held.</summary>
+		public bool Play(string animation) => clips.Exists(c => c.name == animation);
+		public void PlayQueued(string animation) { }
+		public void Stop() { }
+		public void Rewind() { }
+	}
+
+	public class ParticleEmitter : Component {
+		public bool emit = true;
+	}
+
+	public class ParticleSystem : Component { }
+
+	public class Rigidbody : Component { }
+
+	/// <summary>Editor drawing: no-ops.</summary>
+	public static class Gizmos {
+		public static Color color;
+		public static Matrix4x4 matrix;
+		public static void DrawCube(Vector3 center, Vector3 size) { }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+		public static void DrawRay(Vector3 from, Vector3 direction) { }
+	}
+}
