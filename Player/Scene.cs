@@ -25,6 +25,7 @@ namespace Player
 			hud = LayerMask.NameToLayer("Hud");
 			dof = LayerMask.NameToLayer("DepthOfField");
 			Engine.BeginLoad();
+			nodePrefab = NewNodePrefab();
 
 			GameObject platformObject = new GameObject("PlatformManager");
 			PlatformManager platform = Add<PlatformManager>(platformObject);
@@ -172,8 +173,8 @@ namespace Player
 			WireHud(player, root.transform);
 			player.oldSimulationPrefab = Prefab("OldSimulation");
 			GameObject ripple = Prefab("Ripple");
-			Add<DestroyAfterAnimation>(ripple);
 			Add<Animation>(ripple).AddClip(new AnimationClip("Ripple", 1), "Ripple");
+			Add<DestroyAfterAnimation>(ripple);
 			player.rippleEffectPrefab = ripple;
 
 			GameObject tooltipObject = Child(root.transform, "Tooltip", -6, 4);
@@ -367,8 +368,8 @@ namespace Player
 			SimulationSlide slide = Add<SimulationSlide>(slideObject);
 			Add<PlayInputHandler>(slideObject);
 			slide.hud = hud;
-			slide.workingSimulation = NewSimulation(slideObject.transform, "WorkingSimulation", 0);
-			slide.targetSimulation = NewSimulation(slideObject.transform, "TargetSimulation", 0.5f);
+			slide.workingSimulation = NewSimulation(slideObject.transform, "WorkingSimulation", 0, true);
+			slide.targetSimulation = NewSimulation(slideObject.transform, "TargetSimulation", 0.5f, false);
 			return slide;
 		}
 
@@ -487,7 +488,7 @@ namespace Player
 			GameObject preview = Child(browser.transform, "Preview", 5, 0);
 			Box(preview, 6, 6);
 			FileBrowserPreview browserPreview = Add<FileBrowserPreview>(preview);
-			browserPreview.simulation = NewSimulation(preview.transform, "PreviewSimulation", 0);
+			browserPreview.simulation = NewSimulation(preview.transform, "PreviewSimulation", 0, false);
 			browserSlide.preview = browserPreview;
 			browserSlide.loadButton = Button<HudButton>(browser.transform, "Load", "Load", "LOAD", -3, -4.5f);
 			browserSlide.cancelButton = Button<HudButton>(browser.transform, "Cancel", "Cancel", "CANCEL", 0, -4.5f);
@@ -544,6 +545,7 @@ namespace Player
 		static GameObject NewSequenceSelector()
 		{
 			GameObject selectorObject = Prefab("SequenceSelector");
+			selectorObject.layer = dof;
 			Renderer(selectorObject, "Available");
 			Box(selectorObject, 1.8f, 1.5f);
 			SequenceSelector selector = Add<SequenceSelector>(selectorObject);
@@ -572,7 +574,6 @@ namespace Player
 		{
 			LevelSelectButton button = Button<LevelSelectButton>(parent, name, type, label, x, y);
 			button.cursorCallback = button.GetComponent<CursorHoverCallback>();
-			Add<Quad>(button.gameObject);
 			return button;
 		}
 
@@ -686,22 +687,77 @@ namespace Player
 
 		// ---- The simulations ----
 
-		static Simulation NewSimulation(Transform parent, string name, float z)
+		static GameObject nodePrefab;
+
+		/// <summary>
+		/// A simulation lying in its slide's plane at depth z; the working one (selectable nodes)
+		/// also has the floaters' attractor and tooltip and the mutate control.
+		/// </summary>
+		static Simulation NewSimulation(Transform parent, string name, float z, bool working)
 		{
 			GameObject go = Child(parent, name, 0, 0);
 			go.transform.localPosition = new Vector3(0, 0, z);
 			Simulation simulation = Add<Simulation>(go);
-			simulation.nodePrefab = NodePrefab();
+			simulation.nodePrefab = nodePrefab;
+			simulation.nodesSelectable = working;
+			if(!working)
+				return simulation;
+			simulation.attractor = Add<Attractor>(go);
+			simulation.attractor.radius = 7;
+			simulation.attractor.strength = 0.05f;
+			simulation.attractor.repelRadius = 2;
+			simulation.attractor.repelStrength = 0.5f;
+			simulation.attractor.topRepelRadius = 1;
+			GameObject tooltip = Prefab("FloaterTooltip");
+			FloaterTooltip floaterTooltip = Add<FloaterTooltip>(tooltip);
+			floaterTooltip.leftTooltip = NewTooltip(tooltip.transform, "Left", -1.5f);
+			floaterTooltip.rightTooltip = NewTooltip(tooltip.transform, "Right", 1.5f);
+			simulation.floaterTooltipPrefab = tooltip;
+			GameObject control = Child(go.transform, "MutateControl", 0, 0);
+			Renderer(control, "Mutate");
+			Add<SphereCollider>(control).radius = 1.2f;
+			Add<MutateControl>(control);
+			simulation.mutateControl = control;
 			return simulation;
 		}
 
-		static GameObject nodePrefab;
-
-		static GameObject NodePrefab()
+		static Tooltip NewTooltip(Transform parent, string name, float x)
 		{
-			if(nodePrefab != null)
-				return nodePrefab;
-			return nodePrefab;
+			GameObject go = Child(parent, name, x, 1);
+			Tooltip tooltip = Add<Tooltip>(go);
+			tooltip.title = Text(go.transform, "Title", "", 0, 0);
+			tooltip.splices = Text(go.transform, "Splices", "", 0, -0.5f);
+			return tooltip;
+		}
+
+		/// <summary>
+		/// A cell: its body, the icon showing its type (a material per type, named after it), and the
+		/// connector drawn to its parent.
+		/// </summary>
+		static GameObject NewNodePrefab()
+		{
+			GameObject go = Prefab("Node");
+			go.tag = "Node";
+			Renderer(go, "Cell");
+			Add<SphereCollider>(go).radius = 0.5f;
+			Add<CursorHoverCallback>(go);
+			Add<NodeMap>(go);
+			Node node = Add<Node>(go);
+			node.normalMaterial = Mat("Cell");
+			node.highlightMaterial = Mat("CellHighlight");
+			node.hoverMaterial = Mat("CellHover");
+			node.springForceMultiplier = 0.3f;
+			node.springDampingMultiplier = 0.3f;
+			GameObject icon = Child(go.transform, "Icon", 0, 0);
+			Renderer(icon, "NORMAL");
+			node.icon = Add<NodeIcon>(icon);
+			node.icon.materials = new Material[] {Mat("NORMAL"), Mat("SPLIT"), Mat("GROW"), Mat("KILL"), Mat("SPLICE")};
+			node.pulse = Add<NodePulse>(icon);
+			GameObject connector = Child(go.transform, "Connector", 0, 0);
+			Renderer(connector, "Connector");
+			Add<Quad>(connector);
+			node.connector = Add<NodeConnector>(connector);
+			return go;
 		}
 	}
 }

@@ -23,8 +23,8 @@ public class SlideManager : Manager
 	public bool showEditor;
 	public bool allowExit = true;
 
-	public float slideSpacing = 40;
-	public float helixRadius = 60;
+	public float slideSpacing = 60;
+	public float helixRadius = 200;
 	public float helixRise = 5;
 
 	private Slide _pauseSlide;
