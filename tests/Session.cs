@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One run of the game in this process, as the start runs it, driven by device commands, with
+/// its own copy of the levels and its own progress file.
+/// </summary>
+public class Session
+{
+	public readonly string dataPath;
+	public readonly StringWriter output = new StringWriter();
+
+	public Session(bool editor = false, BuildType build = BuildType.src, string prefs = null)
+	{
+		dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		string levels = Path.Combine(dataPath, "Resources", "Sequences");
+		Directory.CreateDirectory(levels);
+		foreach(string file in Directory.GetFiles(Path.Combine(Player.Program.DataPath, "Resources", "Sequences")))
+			File.Copy(file, Path.Combine(levels, Path.GetFileName(file)));
+		PlayerPrefs.path = prefs ?? Path.Combine(dataPath, "prefs.txt");
+		// Statics keep their values between runs in one process; a new process starts with these.
+		typeof(Splice).GetField("isPaused", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Splice.isNormal = true;
+		Player.Program.Start(dataPath, editor, build);
+		Engine.output = output;
+		Do("wait 1");
+	}
+
+	public void Do(params string[] commands)
+	{
+		foreach(string command in commands)
+			Engine.Execute(command);
+	}
+
+	/// <summary>
+	/// The `screen` dump: path, x, y and text of each visible object, then the GUI controls.
+	/// </summary>
+	public List<string[]> Screen()
+	{
+		int start = output.GetStringBuilder().Length;
+		Do("screen");
+		List<string[]> lines = new List<string[]>();
+		foreach(string line in output.ToString().Substring(start).Split('\n'))
+		{
+			Match m = Regex.Match(line.TrimEnd('\r'), "^(.+?) (-?\\d+) (-?\\d+) (.*)$");
+			if(m.Success)
+				lines.Add(new string[] {m.Groups[1].Value, m.Groups[2].Value, m.Groups[3].Value, m.Groups[4].Value});
+		}
+		return lines;
+	}
+
+	/// <summary>
+	/// The first visible object whose path ends with the given text, or whose text is it.
+	/// </summary>
+	public string[] Find(string what)
+	{
+		return Screen().Find(l => l[0].EndsWith(what) || l[3] == what || l[3] == "\"" + what + "\"");
+	}
+
+	public bool Shows(string what)
+	{
+		return Find(what) != null;
+	}
+
+	/// <summary>
+	/// Moves the pointer onto what and clicks, then lets the game run for seconds.
+	/// </summary>
+	public void Click(string what, float seconds = 3)
+	{
+		string[] line = Find(what);
+		Assert.True(line != null, "not on screen: " + what);
+		Do("mouse " + line[1] + " " + line[2], "click", "wait " + seconds);
+	}
+
+	/// <summary>
+	/// Drags the object at one path suffix onto the object at another.
+	/// </summary>
+	public void Drag(string from, Func<string[], bool> to, float seconds = 2)
+	{
+		string[] line = Find(from);
+		Assert.True(line != null, "not on screen: " + from);
+		Do("mouse " + line[1] + " " + line[2], "down", "wait 0.5");
+		string[] target = Screen().Find(l => to(l));
+		Assert.True(target != null, "no drop target");
+		Do("mouse " + target[1] + " " + target[2], "wait 0.5", "up", "wait " + seconds);
+	}
+
+	public string Log
+	{
+		get { return output.ToString(); }
+	}
+
+	public Simulation Working
+	{
+		get { return Splice.Slides.simulationSlide.workingSimulation; }
+	}
+}

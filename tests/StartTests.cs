@@ -1,0 +1,15 @@
+using Xunit;
+
+public class StartTests
+{
+	[Fact]
+	public void StartShowsTheLogoWithLevelsPaletteAndTrack()
+	{
+		Session game = new Session();
+		Assert.True(game.Shows("\"LOGO\""));
+		Assert.IsType<LogoSlide>(Splice.Slides.currentSlide);
+		Assert.Equal(56, Splice.Levels.GetLevel(55).id + 1);
+		Assert.Equal(0, Splice.Colors.GetPaletteId());
+		Assert.Equal("Track 1", Splice.Music.GetBgm().source.clip.name);
+	}
+}
