@@ -321,7 +321,10 @@ namespace Player
 
 		static void BuildCreditRoll(Transform hudCamera, Camera camera)
 		{
+			// At the world origin, in front of the HUD camera: CreditRoll sets its lines' local height
+			// from a world point of that camera.
 			GameObject rollObject = Child(hudCamera, "CreditRoll", 0, 0);
+			rollObject.transform.position = Vector3.zero;
 			CreditRoll roll = Add<CreditRoll>(rollObject);
 			roll.hudCamera = camera;
 			roll.creditText = new TextAsset("Credits", "THANK YOU FOR PLAYING\nDESIGN,The authors\nPROGRAMMING,The authors\nMUSIC,The authors");
@@ -470,6 +473,7 @@ namespace Player
 			browserSlide.title = Text(browser.transform, "Title", "LOAD LEVEL", 0, 4);
 			GameObject listObject = Child(browser.transform, "FileList", -7, 3);
 			FileList list = Add<FileList>(listObject);
+			browserSlide.fileList = list;
 			list.items = Child(listObject.transform, "Items", 0, 0);
 			list.size = new Vector3(8, -7.2f, 0);
 			list.spacing = -0.6f;

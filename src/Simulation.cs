@@ -58,8 +58,6 @@ public class Simulation : MonoBehaviour
 		mainNodeMap.UpdatePositions();
 	}
 
-	#region state
-
 	public virtual Node mainNode
 	{
 		get
@@ -147,13 +145,10 @@ public class Simulation : MonoBehaviour
 		}
 	}
 
-	#endregion
-
-	#region splicing
-
 	/// <summary>
 	/// Lifts node with its subtree and puts drop targets on every free place of the main tree:
-	/// one under a leaf, and under a node with one child one in the free slot plus one as
+	/// one under a leaf (on the node's old side under its old parent, so that putting it back
+	/// changes nothing), and under a node with one child one in the free slot plus one as
 	/// extraSpliceNode, which takes the child's side and shifts the child over.
 	/// </summary>
 	public virtual void SpliceStart(Node node)
@@ -182,7 +177,7 @@ public class Simulation : MonoBehaviour
 		foreach (Node n in nodes)
 		{
 			if (!n.leftNode && !n.rightNode)
-				n.Append(CreateTarget(n), NodeOrientation.LEFT);
+				n.Append(CreateTarget(n), n == _originParent ? _originSide : NodeOrientation.LEFT);
 			else if (!n.leftNode || !n.rightNode)
 			{
 				n.Append(CreateTarget(n), n.leftNode ? NodeOrientation.RIGHT : NodeOrientation.LEFT);
@@ -328,10 +323,6 @@ public class Simulation : MonoBehaviour
 		parent.Append(node, command.orientation);
 	}
 
-	#endregion
-
-	#region mutation
-
 	/// <summary>
 	/// Acts on every GROW, SPLIT and KILL cell at currentDepth as one free step (a MUTATE frame):
 	/// - GROW: one new NORMAL cell is inserted between the cell and its children (it takes them
@@ -378,10 +369,6 @@ public class Simulation : MonoBehaviour
 	{
 		return node.nodeType != NodeType.NORMAL && node.nodeType != NodeType.SPLICE;
 	}
-
-	#endregion
-
-	#region history
 
 	public virtual bool StepForward()
 	{
@@ -576,10 +563,6 @@ public class Simulation : MonoBehaviour
 		return side == NodeOrientation.LEFT ? parent.leftNode : parent.rightNode;
 	}
 
-	#endregion
-
-	#region floaters
-
 	/// <summary>
 	/// Loads a level's &lt;floaters&gt; (one root &lt;node&gt; per floater) after LoadSequence.
 	/// </summary>
@@ -609,15 +592,16 @@ public class Simulation : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only a floater's root can be picked up. It is renamed, since SetNames calls a parentless
-	/// node "M", which is never hovered.
+	/// Only a floater's root can be picked up. Its nodes are named "Floater", "FloaterL"...:
+	/// SetNames calls a parentless node "M", which is never hovered.
 	/// </summary>
 	private void MakeFloater(Node floater, int index)
 	{
 		floater.SetFloaterMode(true);
 		floater.SetChildrenSelectable(false);
 		floater.SetNames();
-		floater.name = "Floater";
+		foreach (Node node in floater)
+			node.name = "Floater" + node.name.Substring(1);
 		attractor.AddObject(floater);
 		GameObject go = (GameObject)Instantiate(floaterTooltipPrefab, floater.transform.position, floater.transform.rotation);
 		go.transform.parent = floater.transform;
@@ -638,10 +622,6 @@ public class Simulation : MonoBehaviour
 		_floaters.RemoveAt(index);
 		_tooltips.RemoveAt(index);
 	}
-
-	#endregion
-
-	#region nodes
 
 	/// <summary>
 	/// A free node for the editor, at the mouse.
@@ -736,10 +716,6 @@ public class Simulation : MonoBehaviour
 		return bounds;
 	}
 
-	#endregion
-
-	#region loading and saving
-
 	/// <summary>
 	/// Everything but the root goes; the root is a lone unselectable NORMAL "M" again, and the
 	/// history is empty.
@@ -751,6 +727,10 @@ public class Simulation : MonoBehaviour
 			_cursorNode.DisposeRecursively();
 		_cursorNode = null;
 		_nodesLifted = false;
+		foreach (Node node in _spawned)
+			if (node)
+				node.DisposeRecursively();
+		_spawned.Clear();
 		while (_floaters.Count > 0)
 		{
 			Node floater = _floaters[0];
@@ -850,6 +830,4 @@ public class Simulation : MonoBehaviour
 				((XmlElement)child).GetAttribute("orientation") == "RIGHT" ? NodeOrientation.RIGHT : NodeOrientation.LEFT);
 		return node;
 	}
-
-	#endregion
 }

@@ -251,18 +251,18 @@ public class SlideManager : Manager
 	}
 
 	/// <summary>
-	/// The exit slide stays off the lists, just before the logo; later calls reuse it.
+	/// The exit slide stays off the lists, just before the logo. Each call makes a new one: a kept
+	/// one would update in the same frame and take the Quit press that opened it as a cancel.
 	/// </summary>
 	public virtual void CreateExitSlide(Hud hud)
 	{
-		if(!_exitSlide)
-		{
-			GameObject go = (GameObject)Instantiate(GetSlidePrefab("Exit"), transform.position, transform.rotation);
-			go.transform.parent = transform;
-			_exitSlide = go.GetComponent<ExitSlide>();
-			_exitSlide.helixPosition = -1;
-			SetSlidePosition(_exitSlide, -1);
-		}
+		if(_exitSlide)
+			Destroy(_exitSlide.gameObject);
+		GameObject go = (GameObject)Instantiate(GetSlidePrefab("Exit"), transform.position, transform.rotation);
+		go.transform.parent = transform;
+		_exitSlide = go.GetComponent<ExitSlide>();
+		_exitSlide.helixPosition = -1;
+		SetSlidePosition(_exitSlide, -1);
 		_exitSlide.Init(hud, currentSlide.id);
 		ViewSlide(_exitSlide, true);
 	}

@@ -252,7 +252,9 @@ public class Splice : Managers {
 			yield return new WaitForSeconds(swoopLength);
 		}
 		Slides.ViewSlide(0, true);
-		// CreditRoll started the scrolling by name on itself, so it is stopped there.
+		// CreditRoll scrolls the lines in its Update at scrollSpeed, and re-fits them in a coroutine
+		// it started by name on itself; both stop here.
+		creditRoll.scrollSpeed = 0;
 		creditRoll.StopCoroutine("UpdateCreditsPositions");
 		Splice.FadePrimitives(creditRoll.alphaScreen.gameObject, 0, 5);
 		yield return new WaitForSeconds(2);
@@ -390,10 +392,10 @@ public class Splice : Managers {
 		LevelSelectSlide levelSlide = Slides.GetLevelSlideBySequenceId(Levels.currentLevel.sequenceId, slidesList);
 		if(levelSlide) Slides.ViewSlide(levelSlide, true, slidesList);
 		else {
-			// The sequence number is logged 1-based. The fallback views slide 1, the first
-			// level-select slide.
+			// The sequence number is logged 1-based. The fallback views the logo, slide 0: slide 1
+			// may be the simulation slide itself.
 			Debug.LogWarning("No slide found for sequence " + (Levels.currentLevel.sequenceId + 1) + "; going home");
-			Slides.ViewSlide(1, true, slidesList);
+			Slides.ViewSlide(0, true, slidesList);
 		}
 		Slides.simulationSlide.ShowHud(false);
 		Slides.simulationSlide.EnableHud(false);
@@ -409,15 +411,16 @@ public class Splice : Managers {
 		while(true) {
 			yield return null;
 			// Ctrl+Shift+Backspace deletes all cloud data and unlocks only the first sequence and
-			// first level. It works in every build type.
+			// first level. It works in every build type. The slide is viewed last, so it shows
+			// the wiped progress.
 			if(Input.GetKey(KeyCode.LeftControl) && Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown(KeyCode.Backspace)) {
-				Slides.ViewSlide(1, true, slidesList);
 				Slides.simulationSlide.Clear();
 				Slides.simulationSlide.EnableHud(false);
 				Slides.PositionSlides();
 				PlatformManager.Cloud.DeleteAll();
 				Levels.GetSequence(0).SetAvailable(true);
 				Levels.GetLevel(0).SetAvailable(true);
+				Slides.ViewSlide(1, true, slidesList);
 			}
 			// Ctrl+1 unlocks every main sequence and level. It is limited to the editor, internal
 			// builds, or beta builds with devShortCutsOn.

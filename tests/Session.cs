@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Xml;
 using UnityEngine;
 using Xunit;
 
@@ -100,5 +101,73 @@ public class Session
 	public Simulation Working
 	{
 		get { return Splice.Slides.simulationSlide.workingSimulation; }
+	}
+
+	/// <summary>
+	/// Opens a level from the logo as a player would, its sequence and itself made available first;
+	/// a tutorial level is entered through its tutorial slide.
+	/// </summary>
+	public Level OpenLevel(int id)
+	{
+		Level level = Splice.Levels.GetLevel(id);
+		Splice.Levels.GetSequence(level.sequenceId).SetAvailable(true);
+		level.SetAvailable(true);
+		PlatformManager.Cloud.SetInt("LastSequenceLoaded", level.sequenceId);
+		Click("\"LOGO\"", 4);
+		Click(string.Format("\"STR.{0}0{1}\"", level.sequenceId % 7 + 1, id % 7 + 1), 4);
+		if(level.tutorial)
+			Click("\"NEXT\"", 3);
+		return level;
+	}
+
+	/// <summary>
+	/// Plays the level's recorded solution: each splice or attach drags the cell onto its drop
+	/// target, each mutation presses the Mutate key.
+	/// </summary>
+	public void Play(Level level, int first = 0, int last = 99)
+	{
+		XmlNodeList sets = level.commands.SelectNodes("commandSet");
+		for(int i = first; i < sets.Count && i <= last; i++)
+		{
+			XmlNode set = sets[i];
+			XmlElement command = (XmlElement)set.FirstChild;
+			if(command.GetAttribute("type") == "SPLICE")
+				Drag(Screen().Find(l => l[0].EndsWith("WorkingSimulation/Nodes/M" + command.GetAttribute("node"))), command);
+			else if(command.GetAttribute("type") == "ATTACH")
+				Drag(Screen().FindAll(l => l[0].EndsWith("WorkingSimulation/Nodes/Floater"))[int.Parse(command.GetAttribute("floater"))], command);
+			else
+				Do("key Space", "wait 1.5");
+		}
+	}
+
+	/// <summary>
+	/// Drags the cell at a path ("" the root, "LR"...) onto the drop target at a side of another.
+	/// </summary>
+	public void SpliceTo(string node, string parent, string side)
+	{
+		XmlElement command = new XmlDocument().CreateElement("command");
+		command.SetAttribute("parent", parent);
+		command.SetAttribute("orientation", side);
+		Drag(Screen().Find(l => l[0].EndsWith("WorkingSimulation/Nodes/M" + node)), command);
+	}
+
+	static string PointAt(Component target)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
+		return "mouse " + (int)p.x + " " + (int)p.y;
+	}
+
+	void Drag(string[] node, XmlElement command)
+	{
+		Do("mouse " + node[1] + " " + node[2], "down", "wait 0.5");
+		Node parent = Working.mainNode.GetNodeByCoordinate(new NodeCoordinate(command.GetAttribute("parent")));
+		Node target = command.GetAttribute("orientation") == "LEFT" ? parent.leftNode : parent.rightNode;
+		if(!target || target.nodeType != NodeType.SPLICE)
+			target = parent.extraSpliceNode ? parent.extraSpliceNode : parent.leftNode ? parent.leftNode : parent.rightNode;
+		// The camera refits the tree while it changes, so the pointer follows the target until the
+		// game shows it hovered.
+		for(int i = 0; i < 30 && !target.isScaled; i++)
+			Do(PointAt(target), "wait 0.1");
+		Do(PointAt(target), "up", "wait 0.5");
 	}
 }

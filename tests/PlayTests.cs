@@ -1,0 +1,154 @@
+using System.Xml;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests
+{
+	[Fact]
+	public void SplicingACellOntoATargetChangesTreeCountAndTooltip()
+	{
+		Session game = new Session();
+		game.OpenLevel(1);
+		Assert.True(game.Shows("\"1 of 1 splice\""));
+		string start = game.Working.mainNode.hash();
+		game.Play(Splice.Levels.GetLevel(1));
+		Assert.NotEqual(start, game.Working.mainNode.hash());
+		Assert.Equal(1, game.Working.spliceCount);
+		Assert.True(game.Shows("\"0 of 1 splice\""));
+	}
+}
+
+public class HistoryTests
+{
+	[Fact]
+	public void StepsUndoAndRedoWholeStepsByKeysWheelArrowsAndFrames()
+	{
+		Session game = new Session();
+		Level level = game.OpenLevel(6);
+		Simulation sim = game.Working;
+		string start = sim.mainNode.hash();
+		game.Play(level, 0, 0);
+		string one = sim.mainNode.hash();
+		game.Play(level, 1, 1);
+		Assert.Equal(2, sim.currentStep);
+		Assert.Equal(2, sim.spliceCount);
+		game.Do("key LeftArrow", "wait 0.5");
+		Assert.Equal(one, sim.mainNode.hash());
+		Assert.Equal(1, sim.spliceCount);
+		game.Do("scroll 1", "wait 0.5");
+		Assert.Equal(start, sim.mainNode.hash());
+		Assert.Equal(0, sim.spliceCount);
+		game.Do("key RightArrow", "wait 0.5", "scroll -1", "wait 0.5");
+		Assert.Equal(2, sim.currentStep);
+		game.Do("key Home", "wait 0.5");
+		Assert.Equal(start, sim.mainNode.hash());
+		game.Do("key End", "wait 0.5");
+		Assert.Equal(2, sim.currentStep);
+		game.Click("Scrubber/Prev", 1);
+		Assert.Equal(1, sim.currentStep);
+		game.Click("Scrubber/Next", 1);
+		Assert.Equal(2, sim.currentStep);
+		game.Click("Scrubber/FrameINITIAL(Clone)", 1);
+		Assert.Equal(0, sim.currentStep);
+		Assert.Equal(3, sim.commandSets.Count);
+		game.Do("key R", "wait 0.5");
+		Assert.Single(sim.commandSets);
+		game.Play(level, 0, 0);
+		game.Click("\"RESET\"", 1);
+		Assert.Equal(start, sim.mainNode.hash());
+		Assert.Single(sim.commandSets);
+	}
+}
+
+public class MutateTests
+{
+	[Fact]
+	public void MutatingActsOnGrowSplitAndKillCellsAtTheRingedDepth()
+	{
+		foreach(int id in new int[] {7, 14, 21})
+		{
+			Session game = new Session();
+			game.OpenLevel(id);
+			Simulation sim = game.Working;
+			Assert.True(sim.currentDepth > 0);
+			if(id == 7)
+				game.Do("key Space", "wait 0.5");
+			else if(id == 14)
+				game.Do("rclick", "wait 0.5");
+			else
+				game.Click("Nodes/M/MutateControl", 0.5f);
+			Assert.Equal(Splice.Slides.simulationSlide.targetSimulation.mainNode.hash(), sim.mainNode.hash());
+			Assert.Equal(-1, sim.currentDepth);
+			Assert.Equal(0, sim.spliceCount);
+			Assert.True(game.Shows("Scrubber/FrameMUTATE(Clone)"));
+		}
+	}
+}
+
+public class FloaterTests
+{
+	[Fact]
+	public void ACellDroppedOffTheTreeFloatsAndAttachesAgain()
+	{
+		Session game = new Session();
+		game.OpenLevel(3);
+		Simulation sim = game.Working;
+		int floaters = game.Screen().FindAll(l => l[0].EndsWith("/Nodes/Floater")).Count;
+		game.Drag("WorkingSimulation/Nodes/MR", l => l[0] == "Hud Player/Tooltip/Title");
+		Assert.Equal(floaters + 1, game.Screen().FindAll(l => l[0].EndsWith("/Nodes/Floater")).Count);
+		Assert.Null(sim.mainNode.rightNode);
+		Assert.Equal(1, sim.spliceCount);
+		game.Play(Splice.Levels.GetLevel(3), 0, 0);
+		Assert.Equal(floaters, game.Screen().FindAll(l => l[0].EndsWith("/Nodes/Floater")).Count);
+		Assert.Equal(2, sim.spliceCount);
+	}
+}
+
+public class WinTests
+{
+	[Fact]
+	public void MatchingTheTargetWithinParCompletesTheLevelAndNextOpensTheFollowingOne()
+	{
+		Session game = new Session();
+		Level level = game.OpenLevel(0);
+		game.Play(level);
+		game.Do("wait 5");
+		Assert.True(game.Shows("Win(Clone)/Next") && game.Shows("Win(Clone)/Restart") && game.Shows("Win(Clone)/Exit"));
+		Assert.True(level.GetComplete());
+		Assert.Equal(1, level.GetSplices());
+		Assert.True(Splice.Levels.GetLevel(1).GetAvailable());
+		Assert.Contains("Achievement unlocked: ACH_FIRST_SPLICE", game.Log);
+		Assert.Contains("Analytics event: game / Levels / Level 001 / Complete", game.Log);
+		game.Click("Win(Clone)/Next", 4);
+		Assert.Same(Splice.Slides.simulationSlide, Splice.Slides.currentSlide);
+		Assert.Equal(1, Splice.Levels.currentLevelId);
+		Assert.Equal(Splice.Levels.GetLevel(1).start.InnerXml.Length > 0, game.Shows("\"1 of 1 splice\""));
+	}
+
+	[Fact]
+	public void SolvingAtParWithAnOverrideIsAngelic()
+	{
+		Session game = new Session();
+		Level level = game.OpenLevel(5);
+		game.Play(level);
+		game.Do("wait 5");
+		Assert.True(game.Shows("\"ANGELIC\""));
+		Assert.True(level.GetAngelicCompletion());
+		Assert.Contains("Achievement unlocked: ACH_FIRST_ANGELIC", game.Log);
+		game.Click("Win(Clone)/Exit", 4);
+		Assert.IsType<LevelSelectSlide>(Splice.Slides.currentSlide);
+	}
+
+	[Fact]
+	public void GoingOverTheBudgetShowsTheSplicesExhaustedPopup()
+	{
+		Session game = new Session();
+		game.OpenLevel(1);
+		game.SpliceTo("L", "RR", "LEFT");
+		Assert.False(game.Shows("SplicesExhausted/Text"));
+		game.SpliceTo("RRL", "", "LEFT");
+		game.Do("wait 0.5");
+		Assert.Equal(2, game.Working.spliceCount);
+		Assert.True(game.Shows("SplicesExhausted/Text"));
+	}
+}
