@@ -392,10 +392,10 @@ public class Splice : Managers {
 		LevelSelectSlide levelSlide = Slides.GetLevelSlideBySequenceId(Levels.currentLevel.sequenceId, slidesList);
 		if(levelSlide) Slides.ViewSlide(levelSlide, true, slidesList);
 		else {
-			// The sequence number is logged 1-based. The fallback views the logo, slide 0: slide 1
-			// may be the simulation slide itself.
+			// The sequence number is logged 1-based. The fallback views slide 1, the first
+			// level-select slide.
 			Debug.LogWarning("No slide found for sequence " + (Levels.currentLevel.sequenceId + 1) + "; going home");
-			Slides.ViewSlide(0, true, slidesList);
+			Slides.ViewSlide(1, true, slidesList);
 		}
 		Slides.simulationSlide.ShowHud(false);
 		Slides.simulationSlide.EnableHud(false);

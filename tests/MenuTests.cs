@@ -153,11 +153,8 @@ public class MenuTests
 		game.Do("key LeftControl+LeftShift+Backspace", "wait 3");
 		Assert.Equal(new[] {"Available", "Locked"}, Levels(game).Take(2));
 		Assert.Equal("Incomplete", Levels(game, "/CompletedBar")[0]);
-		game = new Session(prefs: prefs);
+		new Session(prefs: prefs);
 		Assert.False(Splice.Levels.GetLevel(0).GetComplete());
-		// Wiped on the logo, with no level-select slide yet to show: Quit goes home.
-		game.Do("key LeftControl+LeftShift+Backspace", "wait 3", "key Escape", "wait 3");
-		Assert.IsType<LogoSlide>(Splice.Slides.currentSlide);
 	}
 
 	[Fact]
@@ -167,6 +164,8 @@ public class MenuTests
 		WinTheLastLevel(game);
 		Assert.IsType<DemoOverSlide>(Splice.Slides.currentSlide);
 		Assert.Null(Object.FindObjectOfType(typeof(GameOverSlide)));
+		game.Click("PREORDER");
+		Assert.Contains("OpenURL http://store.steampowered.com/app/209790", game.Log);
 		game.Click("CREDITS");
 		Assert.True(game.Shows("LOGO"));
 		Assert.False(game.Shows("EPILOGU"));

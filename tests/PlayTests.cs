@@ -152,3 +152,59 @@ public class WinTests
 		Assert.True(game.Shows("SplicesExhausted/Text"));
 	}
 }
+
+public class SequenceTests
+{
+	[Fact]
+	public void CompletingASequenceAnimatesAndOpensTheNextOne()
+	{
+		Session game = new Session();
+		for(int i = 0; i < 6; i++)
+			Splice.Levels.GetLevel(i).SetComplete(true);
+		game.Play(game.OpenLevel(6));
+		game.Do("wait 5");
+		game.Click("Win(Clone)/Next", 1.5f);
+		Assert.True(game.Shows("SeqCompleteAni(Clone)/Success"));
+		game.Do("wait 8");
+		Assert.True(game.Shows("\"SEQUENCE 02\""));
+		Assert.True(Splice.Levels.GetSequence(0).GetComplete());
+		Assert.Contains("Achievement unlocked: ACH_SEQ1_COMPLETE", game.Log);
+		Assert.DoesNotContain(Splice.Slides.slides, s => s is SeqCompleteAniSlide);
+	}
+
+	[Fact]
+	public void FinishingTheLastMainLevelShowsGameOverAndUnlocksTheEpilogue()
+	{
+		Session game = new Session();
+		for(int i = 0; i < 48; i++)
+			Splice.Levels.GetLevel(i).SetComplete(true);
+		game.Play(game.OpenLevel(48));
+		game.Do("wait 5");
+		game.Click("Win(Clone)/Next", 3);
+		Assert.IsType<GameOverSlide>(Splice.Slides.currentSlide);
+		Assert.True(game.Shows("\"GAME OVER\""));
+		Assert.True(Splice.Slides.showEpilogue);
+		Assert.Equal(1, PlatformManager.Cloud.GetInt("GameFinished"));
+	}
+
+	[Fact]
+	public void TheEpilogueHelixOpensFromTheLogoPlaysAndEndsWithEpilogueOver()
+	{
+		Session earlier = new Session();
+		for(int i = 0; i < 55; i++)
+			Splice.Levels.GetLevel(i).SetComplete(true);
+		Session game = new Session(prefs: PlayerPrefs.path);
+		game.Click("\"EPILOGU\"");
+		Assert.True(game.Shows("\"EPILOGUE LOGO\""));
+		Assert.False(Splice.isNormal);
+		game.Play(game.OpenLevel(55));
+		game.Do("wait 5");
+		game.Click("Win(Clone)/Next", 3);
+		Assert.IsType<EpilogueOverSlide>(Splice.Slides.currentSlide);
+		Assert.Equal(1, PlatformManager.Cloud.GetInt("EpilogueFinished"));
+		game.Click("\"MENU\"");
+		game.Click("\"EPILOGU\"");
+		Assert.True(game.Shows("\"LOGO\""));
+		Assert.True(Splice.isNormal);
+	}
+}

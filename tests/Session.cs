@@ -113,7 +113,7 @@ public class Session
 		Splice.Levels.GetSequence(level.sequenceId).SetAvailable(true);
 		level.SetAvailable(true);
 		PlatformManager.Cloud.SetInt("LastSequenceLoaded", level.sequenceId);
-		Click("\"LOGO\"", 4);
+		Click("Logo/Logo", 4);
 		Click(string.Format("\"STR.{0}0{1}\"", level.sequenceId % 7 + 1, id % 7 + 1), 4);
 		if(level.tutorial)
 			Click("\"NEXT\"", 3);

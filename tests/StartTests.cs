@@ -11,5 +11,7 @@ public class StartTests
 		Assert.Equal(56, Splice.Levels.GetLevel(55).id + 1);
 		Assert.Equal(0, Splice.Colors.GetPaletteId());
 		Assert.Equal("Track 1", Splice.Music.GetBgm().source.clip.name);
+		game.Click("\"(C)\"");
+		Assert.Contains("OpenURL http://product-site.example", game.Log);
 	}
 }
