@@ -17,10 +17,10 @@ public class EditorTests
 	{
 		Session game = OpenEditor();
 		game.Click("\"NEWLEVEL\"", 1);
-		DragTo(game, game.Find("\"MAKENORMAL\""), () => game.Working.mainNode.leftNode);
-		DragTo(game, game.Find("\"MAKEGROW\""), () => game.Working.mainNode.leftNode.leftNode);
+		game.Drag(game.Find("\"MAKENORMAL\""), () => game.Working.mainNode.leftNode);
+		game.Drag(game.Find("\"MAKEGROW\""), () => game.Working.mainNode.leftNode.leftNode);
 		Assert.Equal(Start, Xml(game.Working));
-		DragTo(game, game.Find("WorkingSimulation/Nodes/MLL"), () => game.Working.mainNode.rightNode);
+		game.Drag(game.Find("WorkingSimulation/Nodes/MLL"), () => game.Working.mainNode.rightNode);
 		Assert.Equal(1, game.Working.totalSpliceCount);
 		Assert.Null(game.Find("\"MAKENORMAL\""));
 
@@ -84,7 +84,7 @@ public class EditorTests
 	{
 		Session game = OpenEditor();
 		game.Do("key End", "wait 1");
-		DragTo(game, game.Find("WorkingSimulation/Nodes/MR"), () => game.Working.mainNode.leftNode.leftNode);
+		game.Drag(game.Find("WorkingSimulation/Nodes/MR"), () => game.Working.mainNode.leftNode.leftNode);
 		Assert.Equal(3, game.Working.commandSets.Count);
 		game.Do("key LeftArrow", "wait 1");
 		game.Click("\"CULL\"", 1);
@@ -129,7 +129,7 @@ public class EditorTests
 		ClickGui(game, "Button", "Radial", 1);
 		Assert.InRange(Y(target.mainNode) - Y(target.mainNode.leftNode), -1, 1);
 
-		DragTo(game, game.Find("WorkingSimulation/Nodes/MLL"), () => game.Working.mainNode.rightNode.leftNode);
+		game.Drag(game.Find("WorkingSimulation/Nodes/MLL"), () => game.Working.mainNode.rightNode.leftNode);
 		string spliced = Xml(game.Working);
 		ClickGui(game, "Button", "Save Sequence", 3);
 		XmlDocument saved = new XmlDocument();
@@ -146,27 +146,9 @@ public class EditorTests
 	static Session OpenEditor()
 	{
 		Session game = new Session(editor: true);
-		game.Click("\"LOGO\"", 4);
-		game.Click("\"STR.101\"", 4);
-		game.Click("\"NEXT\"", 3);
+		game.OpenLevel(0);
 		game.Do("key F1", "wait 1");
 		return game;
-	}
-
-	/// <summary>
-	/// Presses on a screen line and drops on the node target gives once the drag has begun
-	/// (drop targets appear on the press, and the camera refits to them).
-	/// </summary>
-	static void DragTo(Session game, string[] from, Func<Node> target)
-	{
-		Assert.NotNull(from);
-		game.Do("mouse " + from[1] + " " + from[2], "down", "wait 0.5");
-		for(int i = 0; i < 2; i++)
-		{
-			Vector3 p = Camera.main.WorldToScreenPoint(target().transform.position);
-			game.Do("mouse " + (int)p.x + " " + (int)p.y, "wait 0.5");
-		}
-		game.Do("up", "wait 1");
 	}
 
 	/// <summary>

@@ -157,17 +157,30 @@ public class Session
 		return "mouse " + (int)p.x + " " + (int)p.y;
 	}
 
-	void Drag(string[] node, XmlElement command)
+	/// <summary>
+	/// Presses on a screen line and drops on the node target gives once the drag has begun (drop
+	/// targets appear on the press).
+	/// </summary>
+	public void Drag(string[] from, Func<Node> target)
 	{
-		Do("mouse " + node[1] + " " + node[2], "down", "wait 0.5");
-		Node parent = Working.mainNode.GetNodeByCoordinate(new NodeCoordinate(command.GetAttribute("parent")));
-		Node target = command.GetAttribute("orientation") == "LEFT" ? parent.leftNode : parent.rightNode;
-		if(!target || target.nodeType != NodeType.SPLICE)
-			target = parent.extraSpliceNode ? parent.extraSpliceNode : parent.leftNode ? parent.leftNode : parent.rightNode;
+		Assert.True(from != null, "nothing to drag");
+		Do("mouse " + from[1] + " " + from[2], "down", "wait 0.5");
+		Node node = target();
 		// The camera refits the tree while it changes, so the pointer follows the target until the
 		// game shows it hovered.
-		for(int i = 0; i < 30 && !target.isScaled; i++)
-			Do(PointAt(target), "wait 0.1");
-		Do(PointAt(target), "up", "wait 0.5");
+		for(int i = 0; i < 30 && !node.isScaled; i++)
+			Do(PointAt(node), "wait 0.1");
+		Do(PointAt(node), "up", "wait 0.5");
+	}
+
+	void Drag(string[] node, XmlElement command)
+	{
+		Drag(node, delegate {
+			Node parent = Working.mainNode.GetNodeByCoordinate(new NodeCoordinate(command.GetAttribute("parent")));
+			Node target = command.GetAttribute("orientation") == "LEFT" ? parent.leftNode : parent.rightNode;
+			if(!target || target.nodeType != NodeType.SPLICE)
+				target = parent.extraSpliceNode ? parent.extraSpliceNode : parent.leftNode ? parent.leftNode : parent.rightNode;
+			return target;
+		});
 	}
 }
