@@ -195,9 +195,10 @@ namespace Player
 			animation.AddClip(new AnimationClip("SplicesExhaustedOut", 0.5f), "SplicesExhaustedOut");
 			player.splicesExhausted = exhausted;
 
-			foreach(string type in new string[] {"Reset", "Help", "Pause"})
+			string[] types = {"Reset", "Help", "Pause"};
+			for(int i = 0; i < types.Length; i++)
 			{
-				HudButtonHover button = Button<HudButtonHover>(root.transform, type, type, type.ToUpper(), 7, 4 - 0.8f * Array.IndexOf(new string[] {"Reset", "Help", "Pause"}, type));
+				HudButtonHover button = Button<HudButtonHover>(root.transform, types[i], types[i], types[i].ToUpper(), 7, 4 - 0.8f * i);
 				ButtonHoverController bounce = Add<ButtonHoverController>(button.gameObject);
 				bounce.bounceOffset = new Vector3(0, 0.2f, 0);
 				bounce.bounceTime = 0.3f;
@@ -439,7 +440,7 @@ namespace Player
 			gameOverSlide.line = Shape<Quad>(gameOver.transform, "Line");
 			gameOverSlide.largeBox = Shape<BorderedQuad>(gameOver.transform, "LargeBox");
 			gameOverSlide.logo = NewAnimatedLogo(gameOver.transform);
-			Button<HudButton>(Child(Child(gameOver.transform, "Bottom", 0, -3).transform, "Button", 0, 0).transform, "Next", "Credits", "CREDITS", 2, 0);
+			NextButton(gameOver.transform, "Credits", "CREDITS", 2);
 			Button<HudButton>(gameOver.transform, "Quit", "QuitGame", "MENU", -2, -3);
 
 			GameObject demoOver = SlidePrefab(prefabs, "DemoOver");
@@ -453,7 +454,7 @@ namespace Player
 			demoOverSlide.divider = Shape<Quad>(demoOver.transform, "Divider");
 			demoOverSlide.logo = NewAnimatedLogo(demoOver.transform);
 			Button<HudButton>(demoOver.transform, "Preorder", "Preorder", "PREORDER", -2, -3);
-			Button<HudButton>(Child(Child(demoOver.transform, "Bottom", 0, -3).transform, "Button", 0, 0).transform, "Next", "Credits", "CREDITS", 2, 0);
+			NextButton(demoOver.transform, "Credits", "CREDITS", 2);
 
 			GameObject epilogueOver = SlidePrefab(prefabs, "EpilogueOver");
 			EpilogueOverSlide epilogueOverSlide = Add<EpilogueOverSlide>(epilogueOver);
@@ -466,7 +467,7 @@ namespace Player
 			epilogueOverSlide.backIcon = Shape<Quad>(epilogueOver.transform, "BackIcon");
 			epilogueOverSlide.line = Shape<Quad>(epilogueOver.transform, "Line");
 			epilogueOverSlide.largeBox = Shape<BorderedQuad>(epilogueOver.transform, "LargeBox");
-			Button<HudButton>(Child(Child(epilogueOver.transform, "Bottom", 0, -3).transform, "Button", 0, 0).transform, "Next", "QuitGame", "MENU", 0, 0);
+			NextButton(epilogueOver.transform, "QuitGame", "MENU", 0);
 
 			GameObject browser = SlidePrefab(prefabs, "FileBrowser");
 			FileBrowserSlide browserSlide = Add<FileBrowserSlide>(browser);
@@ -532,6 +533,14 @@ namespace Player
 			exitSlide.buttonBorder = Shape<BorderedQuad>(exit.transform, "ButtonBorder");
 			Button<HudButton>(exit.transform, "Cancel", "Exit", "CANCEL", -2, -2);
 			Button<HudButton>(exit.transform, "Confirm", "ConfirmExitGame", "QUIT", 2, -2);
+		}
+
+		/// <summary>
+		/// The ending slides' "Bottom/Button/Next", which the ToNextLevel key presses.
+		/// </summary>
+		static void NextButton(Transform slide, string type, string label, float x)
+		{
+			Button<HudButton>(Child(Child(slide, "Bottom", 0, -3).transform, "Button", 0, 0).transform, "Next", type, label, x, 0);
 		}
 
 		/// <summary>
