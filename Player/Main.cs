@@ -16,7 +16,7 @@ namespace Player
 			bool editor = Array.IndexOf(args, "--editor") >= 0;
 			int build = Array.IndexOf(args, "--build");
 			BuildType buildType = build >= 0 ? (BuildType)Enum.Parse(typeof(BuildType), args[build + 1]) : BuildType.src;
-			string prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "helix-puzzle");
+			string prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "helix-puzzle");
 			Directory.CreateDirectory(prefs);
 			PlayerPrefs.path = Path.Combine(prefs, "playerprefs.txt");
 			Start(DataPath, editor, buildType);

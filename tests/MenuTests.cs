@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -144,8 +143,8 @@ public class MenuTests
 	[Fact]
 	public void ProgressPersistsAcrossRunsUntilWiped()
 	{
-		string prefs = Path.Combine(Path.GetTempPath(), "menu-prefs-" + System.Guid.NewGuid().ToString("N") + ".txt");
-		new Session(prefs: prefs);
+		new Session();
+		string prefs = PlayerPrefs.path;
 		Complete(0, 3);
 		Session game = new Session(prefs: prefs);
 		game.Click("LOGO");

@@ -248,15 +248,14 @@ public class RuleTests
 	[Fact]
 	public void ASteamBuildOutsideTheEditorWipesSavedProgressOnLoad()
 	{
-		string prefs = Path.Combine(Path.GetTempPath(), "rule-prefs-" + Guid.NewGuid().ToString("N") + ".txt");
-		new Session(prefs: prefs);
+		new Session();
+		string prefs = PlayerPrefs.path;
 		Splice.Levels.CompleteLevel(Splice.Levels.GetLevel(0), 1);
 		new Session(editor: true, build: BuildType.STEAM, prefs: prefs);
 		Assert.True(Splice.Levels.GetLevel(0).GetComplete());
 		new Session(build: BuildType.STEAM, prefs: prefs);
 		Assert.False(Splice.Levels.GetLevel(0).GetComplete());
 		Assert.False(Splice.Levels.GetLevel(1).GetAvailable());
-		File.Delete(prefs);
 	}
 
 	[Fact]

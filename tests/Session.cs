@@ -17,10 +17,18 @@ public class Session
 {
 	public readonly string dataPath;
 	public readonly StringWriter output = new StringWriter();
+	// Each session's folder (its levels and progress) goes when the test run ends.
+	static readonly List<string> folders = new List<string>();
+
+	static Session()
+	{
+		AppDomain.CurrentDomain.ProcessExit += delegate { folders.ForEach(folder => Directory.Delete(folder, true)); };
+	}
 
 	public Session(bool editor = false, BuildType build = BuildType.src, string prefs = null)
 	{
 		dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		folders.Add(dataPath);
 		string levels = Path.Combine(dataPath, "Resources", "Sequences");
 		Directory.CreateDirectory(levels);
 		foreach(string file in Directory.GetFiles(Path.Combine(Player.Program.DataPath, "Resources", "Sequences")))
