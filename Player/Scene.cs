@@ -76,7 +76,7 @@ namespace Player
 				colors.levels.Add(NewPalette(Titles[i], hues[i]));
 			colors.levels.Add(NewPalette("BLACK", Color.black));
 			LevelManager levels = Add<LevelManager>(managers);
-			LoadLevels(levels);
+			LoadLevels(levels, buildType);
 			SlideManager slides = Add<SlideManager>(managers);
 			slides.mainCamera = fit;
 			slides.showEditor = editor;
@@ -121,17 +121,18 @@ namespace Player
 		// ---- Level data ----
 
 		/// <summary>
-		/// Seven main sequences (ids 0-6, levels 0-48) and the epilogue (id 7, levels 49-55),
-		/// each level a file of Resources/Sequences. Level 0 shows a tutorial first.
+		/// Seven main sequences (ids 0-6, levels 0-48) and, except in a demo build, the epilogue (id 7,
+		/// levels 49-55), each level a file of Resources/Sequences, parsed here. Level 0 shows a
+		/// tutorial first.
 		/// </summary>
-		static void LoadLevels(LevelManager levels)
+		static void LoadLevels(LevelManager levels, BuildType buildType)
 		{
 			GameObject tutorial = Prefab("Tutorial0");
 			Tutorial content = Add<Tutorial>(tutorial);
 			content.header = "FIRST SPLICE";
 			content.text = "Drag a cell onto a free place to splice it there. Match the outline within the splices shown.";
 			int levelId = 0;
-			for(int s = 0; s < Titles.Length; s++)
+			for(int s = 0; s < (buildType == BuildType.Demo ? 7 : Titles.Length); s++)
 			{
 				Sequence sequence = new Sequence();
 				sequence.id = s;
@@ -145,6 +146,7 @@ namespace Player
 					level.sequenceId = s;
 					string name = string.Format("level{0:00}", levelId);
 					level.file = new TextAsset(name, File.ReadAllText(Path.Combine(Engine.dataPath, "Resources", "Sequences", name + ".xml")));
+					level.Load();
 					if(levelId == 0)
 						level.tutorial = tutorial;
 					sequence.levels.Add(level);

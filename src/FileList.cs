@@ -71,13 +71,11 @@ public class FileList : MonoBehaviour
 			Vector3 itemPosition = item.transform.localPosition;
 			itemPosition.y = position;
 			item.transform.localPosition = itemPosition;
-			// position is advanced before the visibility test, so each item is judged by its
-			// bottom edge.
-			position = position + this.spacing;
 			
-			// Visible only while that bottom edge lies between 0 and size.y; size.y is expected
+			// Visible only while its top edge lies between 0 and size.y; size.y is expected
 			// negative, matching the downward spacing.
 			item.Show(position <= 0 && position > this.size.y);
+			position = position + this.spacing;
 		}
 	}
 	

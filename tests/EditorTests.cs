@@ -58,15 +58,20 @@ public class EditorTests
 		game.Click("\"LOADLEVEL\"", 3);
 		Assert.IsType<FileBrowserSlide>(Splice.Slides.currentSlide);
 		Assert.Null(game.Find("\"LOAD\""));
-		game.Click("\"level05\"", 1);
-		Level level = Splice.Levels.GetLevel(5);
+		// Scrolled to the end, the list shows its last file.
+		Vector3 end = Camera.main.WorldToScreenPoint(((FileBrowserSlide)Splice.Slides.currentSlide).fileList.scrollbar.transform.TransformPoint(new Vector3(0, -0.49f, 0)));
+		game.Do("mouse " + (int)end.x + " " + (int)end.y, "click", "wait 1");
+		string[] files = Directory.GetFiles(Path.Combine(game.dataPath, "Resources", "Sequences"), "*.xml");
+		string name = Path.GetFileNameWithoutExtension(files[files.Length - 1]);
+		game.Click("\"" + name + "\"", 1);
+		Level level = Splice.Levels.GetLevel(int.Parse(name.Substring(5)));
 		Simulation preview = ((FileBrowserSlide)Splice.Slides.currentSlide).preview.simulation;
 		Assert.Equal(Xml(level.start), Xml(preview));
 		Assert.Contains(game.Screen(), l => l[0].Contains("PreviewSimulation/Nodes/M"));
 
 		game.Click("\"LOAD\"", 3);
 		Assert.IsType<SimulationSlide>(Splice.Slides.currentSlide);
-		Assert.Equal("level05", game.Find("Hud Editor/Filename")[3].Trim('"'));
+		Assert.Equal(name, game.Find("Hud Editor/Filename")[3].Trim('"'));
 		Assert.Equal(Xml(level.start), Xml(game.Working));
 		Assert.Equal(level.commands.SelectNodes("commandSet").Count + 1, game.Working.commandSets.Count);
 		game.Do("key End", "wait 1");

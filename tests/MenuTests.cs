@@ -168,8 +168,17 @@ public class MenuTests
 		game.Click("CREDITS");
 		Assert.True(game.Shows("LOGO"));
 		Assert.False(game.Shows("EPILOGU"));
-		new Session(build: BuildType.Demo, prefs: PlayerPrefs.path);
-		Assert.False(Splice.Slides.showEpilogue);
+		// The next start of the demo stays on the main helix; past the last main sequence only
+		// DEMO OVER follows.
+		game = new Session(build: BuildType.Demo, prefs: PlayerPrefs.path);
+		Assert.True(Splice.isNormal);
+		Assert.True(game.Shows("\"LOGO\"") && !game.Shows("\"EPILOGUE LOGO\""));
+		game.Click("LOGO");
+		Assert.Equal(6, Sequence());
+		game.Click("MUTATE");
+		Assert.IsType<DemoOverSlide>(Splice.Slides.currentSlide);
+		Assert.Null(Object.FindObjectOfType(typeof(GameOverSlide)));
+		Assert.Null(Object.FindObjectOfType(typeof(EpilogueOverSlide)));
 	}
 
 	[Fact]

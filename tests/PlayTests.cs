@@ -135,6 +135,8 @@ public class WinTests
 		Assert.True(game.Shows("\"ANGELIC\""));
 		Assert.True(level.GetAngelicCompletion());
 		Assert.Contains("Achievement unlocked: ACH_FIRST_ANGELIC", game.Log);
+		Assert.Contains("Potential Angelic strands remain to be solved.", game.Log);
+		Assert.DoesNotContain("ACH_ALL_ANGELIC", game.Log);
 		game.Click("Win(Clone)/Exit", 4);
 		Assert.IsType<LevelSelectSlide>(Splice.Slides.currentSlide);
 	}
