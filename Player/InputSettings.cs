@@ -22,7 +22,6 @@ namespace Player
 			buttons["VolumeUp"] = new KeyCode[] {KeyCode.Equals};
 			buttons["VolumeDown"] = new KeyCode[] {KeyCode.Minus};
 			buttons["Mute"] = new KeyCode[] {KeyCode.M};
-			buttons["Splice"] = new KeyCode[] {KeyCode.Tab};
 			return buttons;
 		}
 	}

@@ -18,7 +18,6 @@ namespace Player
 		public static readonly string[] Titles = {"ORIGIN", "DIVISION", "GROWTH", "DECAY", "SYMMETRY", "DRIFT", "BLOOM", "EPILOGUE"};
 
 		static int hud, dof;
-		static bool buildingPrefab;
 
 		public static void Build(bool editor, BuildType buildType)
 		{
@@ -30,7 +29,6 @@ namespace Player
 			GameObject platformObject = new GameObject("PlatformManager");
 			PlatformManager platform = Add<PlatformManager>(platformObject);
 			platform.defaultBuildType = buildType;
-			platform.distribution = Distribution.Steam;
 
 			// Cameras.
 			GameObject mainCameraObject = new GameObject("Main Camera");
@@ -63,7 +61,7 @@ namespace Player
 			GameObject managers = new GameObject("Managers");
 			Splice splice = Add<Splice>(managers);
 			SfxManager sfx = Add<SfxManager>(managers);
-			foreach(string name in new string[] {"UISelect", "UISpliceLogo", "UIDevolve", "UIMutate", "Static", "UIHover", "NodeHover", "TextClose", "Heartbeat", "SequenceComplete", "LevelComplete"})
+			foreach(string name in new string[] {"UISelect", "UISpliceLogo", "UIDevolve", "UIMutate", "Static", "UIHover", "NodeHover", "TextClose", "Heartbeat", "SequenceComplete"})
 			{
 				SfxData data = new SfxData();
 				data.name = name;
@@ -94,7 +92,7 @@ namespace Player
 				music.tracks.Add(new AudioClip("Track " + (i + 1), 120));
 
 			// The HUDs.
-			HudPlayer player = BuildHudPlayer(hudCamera);
+			HudPlayer player = BuildHudPlayer();
 			mode.player = player;
 			HudEditor hudEditor = BuildHudEditor(hudCamera);
 			mode.editor = hudEditor;
@@ -168,7 +166,7 @@ namespace Player
 
 		// ---- The HUDs ----
 
-		static HudPlayer BuildHudPlayer(Camera hudCamera)
+		static HudPlayer BuildHudPlayer()
 		{
 			GameObject root = HudRoot("Hud Player");
 			HudPlayer player = Add<HudPlayer>(root);
@@ -432,44 +430,38 @@ namespace Player
 			Button<HudButton>(win.transform, "Restart", "Restart", "RESTART", 0, -1.5f);
 			Button<HudButton>(win.transform, "Exit", "Exit", "EXIT", -3, -1.5f);
 
-			GameObject gameOver = SlidePrefab(prefabs, "GameOver");
-			GameOverSlide gameOverSlide = Add<GameOverSlide>(gameOver);
-			Text(gameOver.transform, "Title", "GAME OVER", 0, 3);
-			gameOverSlide.stripes = Shape<Wedge>(gameOver.transform, "Stripes");
-			gameOverSlide.solid = Shape<Wedge>(gameOver.transform, "Solid");
-			gameOverSlide.stripesFat = Shape<Wedge>(gameOver.transform, "StripesFat");
-			gameOverSlide.solidFat = Shape<Wedge>(gameOver.transform, "SolidFat");
-			gameOverSlide.line = Shape<Quad>(gameOver.transform, "Line");
-			gameOverSlide.largeBox = Shape<BorderedQuad>(gameOver.transform, "LargeBox");
-			gameOverSlide.logo = NewAnimatedLogo(gameOver.transform);
-			NextButton(gameOver.transform, "Credits", "CREDITS", 2);
-			Button<HudButton>(gameOver.transform, "Quit", "QuitGame", "MENU", -2, -3);
+			GameOverSlide gameOverSlide = EndingSlide<GameOverSlide>(prefabs, "GameOver", "GAME OVER", "Credits", "CREDITS", 2);
+			Transform gameOver = gameOverSlide.transform;
+			gameOverSlide.stripes = Shape<Wedge>(gameOver, "Stripes");
+			gameOverSlide.solid = Shape<Wedge>(gameOver, "Solid");
+			gameOverSlide.stripesFat = Shape<Wedge>(gameOver, "StripesFat");
+			gameOverSlide.solidFat = Shape<Wedge>(gameOver, "SolidFat");
+			gameOverSlide.line = Shape<Quad>(gameOver, "Line");
+			gameOverSlide.largeBox = Shape<BorderedQuad>(gameOver, "LargeBox");
+			gameOverSlide.logo = NewAnimatedLogo(gameOver);
+			Button<HudButton>(gameOver, "Quit", "QuitGame", "MENU", -2, -3);
 
-			GameObject demoOver = SlidePrefab(prefabs, "DemoOver");
-			DemoOverSlide demoOverSlide = Add<DemoOverSlide>(demoOver);
-			Text(demoOver.transform, "Title", "DEMO OVER", 0, 3);
-			demoOverSlide.stripes = Shape<Wedge>(demoOver.transform, "Stripes");
-			demoOverSlide.solid = Shape<Wedge>(demoOver.transform, "Solid");
-			demoOverSlide.line = Shape<Quad>(demoOver.transform, "Line");
-			demoOverSlide.smallBox = Shape<BorderedQuad>(demoOver.transform, "SmallBox");
-			demoOverSlide.largeBox = Shape<BorderedQuad>(demoOver.transform, "LargeBox");
-			demoOverSlide.divider = Shape<Quad>(demoOver.transform, "Divider");
-			demoOverSlide.logo = NewAnimatedLogo(demoOver.transform);
-			Button<HudButton>(demoOver.transform, "Preorder", "Preorder", "PREORDER", -2, -3);
-			NextButton(demoOver.transform, "Credits", "CREDITS", 2);
+			DemoOverSlide demoOverSlide = EndingSlide<DemoOverSlide>(prefabs, "DemoOver", "DEMO OVER", "Credits", "CREDITS", 2);
+			Transform demoOver = demoOverSlide.transform;
+			demoOverSlide.stripes = Shape<Wedge>(demoOver, "Stripes");
+			demoOverSlide.solid = Shape<Wedge>(demoOver, "Solid");
+			demoOverSlide.line = Shape<Quad>(demoOver, "Line");
+			demoOverSlide.smallBox = Shape<BorderedQuad>(demoOver, "SmallBox");
+			demoOverSlide.largeBox = Shape<BorderedQuad>(demoOver, "LargeBox");
+			demoOverSlide.divider = Shape<Quad>(demoOver, "Divider");
+			demoOverSlide.logo = NewAnimatedLogo(demoOver);
+			Button<HudButton>(demoOver, "Preorder", "Preorder", "PREORDER", -2, -3);
 
-			GameObject epilogueOver = SlidePrefab(prefabs, "EpilogueOver");
-			EpilogueOverSlide epilogueOverSlide = Add<EpilogueOverSlide>(epilogueOver);
-			Text(epilogueOver.transform, "Title", "EPILOGUE COMPLETE", 0, 3);
-			epilogueOverSlide.shadowLogo = Child(epilogueOver.transform, "ShadowLogo", 0, 1);
-			epilogueOverSlide.stripesFront = Shape<Wedge>(epilogueOver.transform, "StripesFront");
-			epilogueOverSlide.solidFront = Shape<Wedge>(epilogueOver.transform, "SolidFront");
-			epilogueOverSlide.stripesBack = Shape<Wedge>(epilogueOver.transform, "StripesBack");
-			epilogueOverSlide.solidBack = Shape<Wedge>(epilogueOver.transform, "SolidBack");
-			epilogueOverSlide.backIcon = Shape<Quad>(epilogueOver.transform, "BackIcon");
-			epilogueOverSlide.line = Shape<Quad>(epilogueOver.transform, "Line");
-			epilogueOverSlide.largeBox = Shape<BorderedQuad>(epilogueOver.transform, "LargeBox");
-			NextButton(epilogueOver.transform, "QuitGame", "MENU", 0);
+			EpilogueOverSlide epilogueOverSlide = EndingSlide<EpilogueOverSlide>(prefabs, "EpilogueOver", "EPILOGUE COMPLETE", "QuitGame", "MENU", 0);
+			Transform epilogueOver = epilogueOverSlide.transform;
+			epilogueOverSlide.shadowLogo = Child(epilogueOver, "ShadowLogo", 0, 1);
+			epilogueOverSlide.stripesFront = Shape<Wedge>(epilogueOver, "StripesFront");
+			epilogueOverSlide.solidFront = Shape<Wedge>(epilogueOver, "SolidFront");
+			epilogueOverSlide.stripesBack = Shape<Wedge>(epilogueOver, "StripesBack");
+			epilogueOverSlide.solidBack = Shape<Wedge>(epilogueOver, "SolidBack");
+			epilogueOverSlide.backIcon = Shape<Quad>(epilogueOver, "BackIcon");
+			epilogueOverSlide.line = Shape<Quad>(epilogueOver, "Line");
+			epilogueOverSlide.largeBox = Shape<BorderedQuad>(epilogueOver, "LargeBox");
 
 			GameObject browser = SlidePrefab(prefabs, "FileBrowser");
 			FileBrowserSlide browserSlide = Add<FileBrowserSlide>(browser);
@@ -538,11 +530,16 @@ namespace Player
 		}
 
 		/// <summary>
-		/// The ending slides' "Bottom/Button/Next", which the ToNextLevel key presses.
+		/// An ending slide with its title and its "Bottom/Button/Next", which the ToNextLevel key
+		/// presses.
 		/// </summary>
-		static void NextButton(Transform slide, string type, string label, float x)
+		static T EndingSlide<T>(List<GameObject> prefabs, string name, string title, string type, string label, float x) where T : Slide
 		{
-			Button<HudButton>(Child(Child(slide, "Bottom", 0, -3).transform, "Button", 0, 0).transform, "Next", type, label, x, 0);
+			GameObject slide = SlidePrefab(prefabs, name);
+			T component = Add<T>(slide);
+			Text(slide.transform, "Title", title, 0, 3);
+			Button<HudButton>(Child(Child(slide.transform, "Bottom", 0, -3).transform, "Button", 0, 0).transform, "Next", type, label, x, 0);
+			return component;
 		}
 
 		/// <summary>
@@ -761,8 +758,6 @@ namespace Player
 			node.normalMaterial = Mat("Cell");
 			node.highlightMaterial = Mat("CellHighlight");
 			node.hoverMaterial = Mat("CellHover");
-			node.springForceMultiplier = 0.3f;
-			node.springDampingMultiplier = 0.3f;
 			GameObject icon = Child(go.transform, "Icon", 0, 0);
 			Renderer(icon, "NORMAL");
 			node.icon = Add<NodeIcon>(icon);

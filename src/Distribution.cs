@@ -1,5 +1,5 @@
 [System.Serializable]
 public enum Distribution
 {
-	Steam, Standalone
+	Steam
 }

@@ -1,5 +1,4 @@
 public enum LevelCompleteSoundType
 {
-	SEQUENCE,
-	LEVEL
+	SEQUENCE
 }

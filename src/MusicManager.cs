@@ -43,7 +43,7 @@ public class MusicManager : Manager
 
 	public virtual void PlayLevelComplete(LevelCompleteSoundType type)
 	{
-		Splice.Sfx.PlaySound(type == LevelCompleteSoundType.SEQUENCE ? "SequenceComplete" : "LevelComplete");
+		Splice.Sfx.PlaySound("SequenceComplete");
 	}
 
 	public virtual Bgm GetBgm()

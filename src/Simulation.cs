@@ -579,15 +579,19 @@ public class Simulation : MonoBehaviour
 	}
 
 	/// <summary>
-	/// On a win: the floaters vanish with their effect. Nothing is recorded.
+	/// On a win the floaters vanish with their effect; Reset removes them without. Nothing is
+	/// recorded.
 	/// </summary>
-	public virtual void SoftKillFloaters()
+	public virtual void SoftKillFloaters(bool effect = true)
 	{
 		while (_floaters.Count > 0)
 		{
 			Node floater = _floaters[0];
 			UnFloat(0);
-			floater.DisposeWithEffectRecursively();
+			if (effect)
+				floater.DisposeWithEffectRecursively();
+			else
+				floater.DisposeRecursively();
 		}
 	}
 
@@ -731,12 +735,7 @@ public class Simulation : MonoBehaviour
 			if (node)
 				node.DisposeRecursively();
 		_spawned.Clear();
-		while (_floaters.Count > 0)
-		{
-			Node floater = _floaters[0];
-			UnFloat(0);
-			floater.DisposeRecursively();
-		}
+		SoftKillFloaters(false);
 		foreach (Node child in mainNode.children)
 			if (child)
 				child.DisposeRecursively();

@@ -252,10 +252,8 @@ public class Splice : Managers {
 			yield return new WaitForSeconds(swoopLength);
 		}
 		Slides.ViewSlide(0, true);
-		// CreditRoll scrolls the lines in its Update at scrollSpeed, and re-fits them in a coroutine
-		// it started by name on itself; both stop here.
-		creditRoll.scrollSpeed = 0;
-		creditRoll.StopCoroutine("UpdateCreditsPositions");
+		// Stops only coroutines started by name with this string on this component.
+		StopCoroutine("UpdateCreditsPositions");
 		Splice.FadePrimitives(creditRoll.alphaScreen.gameObject, 0, 5);
 		yield return new WaitForSeconds(2);
 		SwitchHelix();

@@ -169,10 +169,7 @@ public class EditorTests
 
 	static string Xml(Simulation simulation)
 	{
-		XmlDocument doc = new XmlDocument();
-		XmlElement tree = doc.CreateElement("tree");
-		simulation.GetXml(tree, doc);
-		return tree.InnerXml;
+		return Session.Xml(simulation.GetXml);
 	}
 
 	static string Xml(XmlNode tree)

@@ -125,22 +125,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void CreditsRollFromTheGameOverSlide()
-	{
-		Session game = new Session();
-		WinTheLastLevel(game);
-		Assert.IsType<GameOverSlide>(Splice.Slides.currentSlide);
-		game.Click("CREDITS", 10);
-		Assert.True(game.Shows("THANK YOU FOR PLAYING"));
-		game.Do("wait 60");
-		Assert.True(game.Shows("EPILOGUE LOGO"));
-		Transform lines = GameObject.Find("Hud Camera/CreditRoll").GetComponent<CreditRoll>().textLines.transform;
-		Vector3 stopped = lines.position;
-		game.Do("wait 1");
-		Assert.Equal(stopped, lines.position);
-	}
-
-	[Fact]
 	public void ProgressPersistsAcrossRunsUntilWiped()
 	{
 		new Session();

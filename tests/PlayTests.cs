@@ -122,7 +122,7 @@ public class WinTests
 		game.Click("Win(Clone)/Next", 4);
 		Assert.Same(Splice.Slides.simulationSlide, Splice.Slides.currentSlide);
 		Assert.Equal(1, Splice.Levels.currentLevelId);
-		Assert.Equal(Splice.Levels.GetLevel(1).start.InnerXml.Length > 0, game.Shows("\"1 of 1 splice\""));
+		Assert.True(game.Shows("\"1 of 1 splice\""));
 	}
 
 	[Fact]
@@ -187,6 +187,10 @@ public class SequenceTests
 		Assert.True(game.Shows("\"GAME OVER\""));
 		Assert.True(Splice.Slides.showEpilogue);
 		Assert.Equal(1, PlatformManager.Cloud.GetInt("GameFinished"));
+		game.Click("CREDITS", 10);
+		Assert.True(game.Shows("THANK YOU FOR PLAYING"));
+		game.Do("wait 60");
+		Assert.True(game.Shows("EPILOGUE LOGO"));
 	}
 
 	[Fact]

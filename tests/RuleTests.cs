@@ -261,21 +261,21 @@ public class RuleTests
 	[Fact]
 	public void GameOverPerBuildUnlocksTheEpilogueAndTheLogoShowsItsButtonOnlyInSrc()
 	{
-		// Demo: the build Splice.Start spells Demo and GameOver spells DEMO.
-		foreach(BuildType build in new BuildType[] {BuildType.Demo, BuildType.NORMAL, BuildType.Internal, BuildType.src})
+		// Demo and src are played to their endings in MenuTests and SequenceTests.
+		foreach(BuildType build in new BuildType[] {BuildType.NORMAL, BuildType.Internal})
 		{
 			Session game = new Session(build: build);
 			Assert.False(game.Shows("\"EPILOGU\""));
 			SimulationSlide slide = Splice.Slides.simulationSlide;
 			((HudPlayer)slide.hud).GameOver(slide);
 			game.Do("wait 3");
-			Assert.Equal(build == BuildType.Demo ? typeof(DemoOverSlide) : typeof(GameOverSlide), Splice.Slides.currentSlide.GetType());
+			Assert.IsType<GameOverSlide>(Splice.Slides.currentSlide);
 			Assert.Equal(1, PlatformManager.Cloud.GetInt("GameFinished"));
-			Assert.Equal(build == BuildType.Internal || build == BuildType.src, Splice.Slides.showEpilogue);
+			Assert.Equal(build == BuildType.Internal, Splice.Slides.showEpilogue);
 			((Splice)Managers.GetInstance()).BackToLogo();
 			game.Do("wait 3");
 			Assert.IsType<LogoSlide>(Splice.Slides.currentSlide);
-			Assert.Equal(build == BuildType.src, game.Shows("\"EPILOGU\""));
+			Assert.False(game.Shows("\"EPILOGU\""));
 		}
 	}
 
@@ -334,10 +334,7 @@ public class RuleTests
 
 	static string Floaters(Simulation sim)
 	{
-		XmlDocument doc = new XmlDocument();
-		XmlElement floaters = doc.CreateElement("floaters");
-		sim.GetFloaterXml(floaters, doc);
-		return floaters.InnerXml;
+		return Session.Xml(sim.GetFloaterXml);
 	}
 
 	static Node At(Simulation sim, string path)

@@ -101,6 +101,16 @@ public class Session
 		Do("mouse " + target[1] + " " + target[2], "wait 0.5", "up", "wait " + seconds);
 	}
 
+	/// <summary>
+	/// What a simulation's writer (GetXml, GetFloaterXml) puts into an empty element.
+	/// </summary>
+	public static string Xml(Action<XmlElement, XmlDocument> write)
+	{
+		XmlElement element = new XmlDocument().CreateElement("xml");
+		write(element, element.OwnerDocument);
+		return element.InnerXml;
+	}
+
 	public string Log
 	{
 		get { return output.ToString(); }

@@ -8,7 +8,8 @@ public class StartTests
 		Session game = new Session();
 		Assert.True(game.Shows("\"LOGO\""));
 		Assert.IsType<LogoSlide>(Splice.Slides.currentSlide);
-		Assert.Equal(56, Splice.Levels.GetLevel(55).id + 1);
+		Assert.Equal(1, Splice.Levels.GetLevel(0).par);
+		Assert.True(Splice.Levels.GetLevel(55).par > 0);
 		Assert.Equal(0, Splice.Colors.GetPaletteId());
 		Assert.Equal("Track 1", Splice.Music.GetBgm().source.clip.name);
 		game.Click("\"(C)\"");
