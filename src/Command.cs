@@ -41,14 +41,10 @@ public class Command
 		type = xml.GetAttribute("type");
 		node = xml.HasAttribute("node") ? xml.GetAttribute("node") : null;
 		parent = xml.HasAttribute("parent") ? xml.GetAttribute("parent") : null;
-		oldParent = xml.HasAttribute("oldParent") ? xml.GetAttribute("oldParent") : null;
 		if (xml.HasAttribute("floater"))
 			floater = int.Parse(xml.GetAttribute("floater"));
 		if (xml.HasAttribute("orientation"))
 			orientation = (NodeOrientation)Enum.Parse(typeof(NodeOrientation), xml.GetAttribute("orientation"));
-		if (xml.HasAttribute("oldOrientation"))
-			oldOrientation = (NodeOrientation)Enum.Parse(typeof(NodeOrientation), xml.GetAttribute("oldOrientation"));
-		shifted = xml.GetAttribute("shifted") == "True";
 	}
 
 	/// <summary>
@@ -72,8 +68,7 @@ public class Command
 	}
 
 	/// <summary>
-	/// Writes the forward fields, plus the old place of a moved node for readability. Mutations
-	/// write only their node.
+	/// Writes the forward fields; a mutation has only its node.
 	/// </summary>
 	public virtual XmlElement GetXml(XmlDocument doc)
 	{
@@ -88,13 +83,6 @@ public class Command
 			xml.SetAttribute("parent", parent);
 			xml.SetAttribute("orientation", orientation.ToString());
 		}
-		if (oldParent != null)
-		{
-			xml.SetAttribute("oldParent", oldParent);
-			xml.SetAttribute("oldOrientation", oldOrientation.ToString());
-		}
-		if (parent != null)
-			xml.SetAttribute("shifted", shifted.ToString());
 		return xml;
 	}
 
