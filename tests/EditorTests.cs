@@ -121,7 +121,7 @@ public class EditorTests
 		Simulation target = Splice.Slides.simulationSlide.targetSimulation;
 		Assert.Equal(Xml(level.start), Xml(game.Working));
 		Assert.Equal(Xml(level.solution), Xml(target));
-		Assert.True(game.Shows("gui Label \"Par: 2\""));
+		Assert.True(game.Shows("gui Label \"Par: 1\""));
 
 		ClickGui(game, "Button", "Linear", 1);
 		Assert.True(Y(target.mainNode) - Y(target.mainNode.leftNode) > 50);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Xml;
 using UnityEngine;
 using Xunit;
@@ -126,11 +128,12 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void EveryLevelFileReplaysToItsSolutionWithinParAndRoundTripsThroughItsXml()
+	public void EveryLevelFileReplaysItsSolutionThroughTheOfferedTargetsAndWinsAtExactlyPar()
 	{
 		Session game = new Session();
 		SimulationSlide slide = Splice.Slides.simulationSlide;
 		Simulation sim = slide.workingSimulation;
+		List<Node> floaters = (List<Node>)typeof(Simulation).GetField("_floaters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sim);
 		string[] files = Directory.GetFiles(Path.Combine(game.dataPath, "Resources", "Sequences"), "*.xml");
 		Assert.NotEmpty(files);
 		foreach(string file in files)
@@ -138,33 +141,28 @@ public class RuleTests
 			string name = Path.GetFileNameWithoutExtension(file);
 			Level level = LevelOf(name, File.ReadAllText(file));
 			slide.LoadLevel(level);
-			string start = Shape(sim) + Floaters(sim);
-			sim.LoadCommands(level.commands);
-			sim.StepToEnd();
-			Assert.Equal(level.commands.SelectNodes("commandSet").Count, sim.currentStep);
-			Assert.True(Shape(slide.targetSimulation) == Shape(sim), name + " does not replay to its solution");
-			Assert.True(sim.totalSpliceCount <= level.par + level.perfectOverride, name + " over par");
-			string end = Shape(sim) + Floaters(sim);
-			int splices = sim.totalSpliceCount;
-
-			sim.StepToStart();
-			XmlDocument doc = new XmlDocument();
-			XmlElement root = doc.CreateElement("simulation");
-			doc.AppendChild(root);
-			root.SetAttribute("splices", level.par.ToString());
-			foreach(string part in new string[] {"start", "floaters", "commandSets"})
-				root.AppendChild(doc.CreateElement(part));
-			sim.GetXml(root["start"], doc);
-			sim.GetFloaterXml(root["floaters"], doc);
-			sim.GetCommandXml(root["commandSets"], doc);
-			root.AppendChild(doc.ImportNode(level.solution, true));
-			Level copy = LevelOf(name, doc.OuterXml);
-			slide.LoadLevel(copy);
-			Assert.Equal(start, Shape(sim) + Floaters(sim));
-			sim.LoadCommands(copy.commands);
-			sim.StepToEnd();
-			Assert.Equal(end, Shape(sim) + Floaters(sim));
-			Assert.Equal(splices, sim.totalSpliceCount);
+			Node target = slide.targetSimulation.mainNode;
+			// Each step read and written again as the game and the editor do.
+			foreach(XmlNode set in level.commands.SelectNodes("commandSet"))
+			{
+				Assert.False(sim.mainNode.equals(target), name + " is won before its last step");
+				string before = sim.mainNode.hash() + Floaters(sim);
+				XmlElement command = (XmlElement)new CommandSet(set).GetXml(set.OwnerDocument).FirstChild;
+				string type = command.GetAttribute("type");
+				if(type == "SPLICE" || type == "ATTACH" || type == "DETACH")
+				{
+					Node node = command.HasAttribute("node") ? At(sim, command.GetAttribute("node")) : floaters[int.Parse(command.GetAttribute("floater"))];
+					sim.SpliceStart(node);
+					Node to = type == "DETACH" ? null : Session.Target(sim, command);
+					Assert.True(to || type == "DETACH", name + ": no drop target for " + new Command(command));
+					Assert.True(sim.SpliceFastComplete(node, to));
+				}
+				else
+					sim.MutateCurrentDepth();
+				Assert.True(before != sim.mainNode.hash() + Floaters(sim), name + ": " + new Command(command) + " changes nothing");
+			}
+			Assert.True(sim.mainNode.equals(target), name + " does not reach its solution");
+			Assert.Equal(level.par, sim.spliceCount);
 		}
 	}
 
@@ -216,20 +214,19 @@ public class RuleTests
 		((Splice)Managers.GetInstance()).allowVictoryWithFloaters = false;
 		Level level = game.OpenLevel(5);
 		Simulation sim = game.Working;
-		// Out and back (two splices), then two more: the target at par + override + 1.
+		// Out and back (two splices), then one more: the target at par + override + 1.
 		RoundTrip(sim);
-		Assert.True(Move(sim, "LL", "LR", 'L'));
-		Assert.True(Move(sim, "LRL", "R", 'L'));
+		Assert.True(Move(sim, "LL", "R", 'L'));
 		Assert.True(sim.mainNode.equals(Splice.Slides.simulationSlide.targetSimulation.mainNode));
 		game.Do("wait 3");
 		Assert.False(level.GetComplete());
 		Splice.Slides.simulationSlide.Restart();
-		// Out and back, then one splice: the target at par + override.
-		RoundTrip(sim);
-		Assert.True(Move(sim, "LR", "R", 'L'));
+		// Two splices: the target at par + override.
+		Assert.True(Move(sim, "LL", "LR", 'L'));
+		Assert.True(Move(sim, "LRL", "R", 'L'));
 		game.Do("wait 3");
 		Assert.True(level.GetComplete());
-		Assert.Equal(3, level.GetSplices());
+		Assert.Equal(2, level.GetSplices());
 
 		game = new Session();
 		Splice rules = (Splice)Managers.GetInstance();

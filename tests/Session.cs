@@ -175,12 +175,17 @@ public class Session
 
 	void Drag(string[] node, XmlElement command)
 	{
-		Drag(node, delegate {
-			Node parent = Working.mainNode.GetNodeByCoordinate(new NodeCoordinate(command.GetAttribute("parent")));
-			Node target = command.GetAttribute("orientation") == "LEFT" ? parent.leftNode : parent.rightNode;
-			if(!target || target.nodeType != NodeType.SPLICE)
-				target = parent.extraSpliceNode ? parent.extraSpliceNode : parent.leftNode ? parent.leftNode : parent.rightNode;
-			return target;
-		});
+		Drag(node, () => Target(Working, command));
+	}
+
+	/// <summary>
+	/// The drop target a recorded splice or attach takes, its cell lifted: the free place on its
+	/// side, or the extra target when a child is there; null when none is offered.
+	/// </summary>
+	public static Node Target(Simulation sim, XmlElement command)
+	{
+		Node parent = sim.mainNode.GetNodeByCoordinate(new NodeCoordinate(command.GetAttribute("parent")));
+		Node target = command.GetAttribute("orientation") == "LEFT" ? parent.leftNode : parent.rightNode;
+		return target && target.nodeType != NodeType.SPLICE ? parent.extraSpliceNode : target;
 	}
 }
