@@ -191,8 +191,12 @@ namespace Player
 			exhausted.textMesh = Text(exhaustedObject.transform, "Text", "", 0, 0);
 			exhausted.border = NewBorder(exhaustedObject.transform);
 			Animation animation = Add<Animation>(exhaustedObject);
-			animation.AddClip(new AnimationClip("SplicesExhaustedIn", 0.5f), "SplicesExhaustedIn");
-			animation.AddClip(new AnimationClip("SplicesExhaustedOut", 0.5f), "SplicesExhaustedOut");
+			AnimationClip clipIn = new AnimationClip("SplicesExhaustedIn", 0.5f), clipOut = new AnimationClip("SplicesExhaustedOut", 0.5f);
+			clipIn.AddEvent(new AnimationEvent {functionName = "HitHud", time = 0.5f});
+			clipOut.AddEvent(new AnimationEvent {functionName = "Close"});
+			clipOut.AddEvent(new AnimationEvent {functionName = "AnimationOver", time = 0.5f});
+			animation.AddClip(clipIn, clipIn.name);
+			animation.AddClip(clipOut, clipOut.name);
 			player.splicesExhausted = exhausted;
 
 			string[] types = {"Reset", "Help", "Pause"};

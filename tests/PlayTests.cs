@@ -147,9 +147,14 @@ public class WinTests
 		game.SpliceTo("L", "RR", "LEFT");
 		Assert.False(game.Shows("SplicesExhausted/Text"));
 		game.SpliceTo("RRL", "", "LEFT");
-		game.Do("wait 0.5");
 		Assert.Equal(2, game.Working.spliceCount);
 		Assert.True(game.Shows("SplicesExhausted/Text"));
+		game.Do("key LeftArrow", "wait 1");
+		Assert.False(game.Shows("SplicesExhausted/Text"));
+		game.Do("key RightArrow");
+		Assert.True(game.Shows("SplicesExhausted/Text"));
+		game.Do("key R", "wait 1");
+		Assert.False(game.Shows("SplicesExhausted/Text"));
 	}
 }
 

@@ -1,4 +1,5 @@
-// Stand-in for the Unity 3.x engine: the visual and audio parts (renderers, materials, textures, text, audio, animation, particles, gizmos), which only hold their values.
+// Stand-in for the Unity 3.x engine: the visual and audio parts (renderers, materials, textures, text, audio, animation, particles, gizmos), which only hold their values;
+// animation clips play in game time and send their events.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -89,26 +90,61 @@ namespace UnityEngine {
 		public static bool pause;
 	}
 
-	/// <summary>Host-made: new AnimationClip("name", seconds).</summary>
+	/// <summary>Host-made: new AnimationClip("name", seconds), its events added with AddEvent.</summary>
 	public class AnimationClip : Object {
 		public float length;
+		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
+		public void AddEvent(AnimationEvent evt) => events.Add(evt);
 	}
 
-	/// <summary>No animation runs: the clips are held by name (AddClip, which also makes the first clip the default
-	/// `clip` when none is set, for the host).</summary>
+	/// <summary>A function called at a time in a clip.</summary>
+	public class AnimationEvent {
+		public string functionName;
+		public float time;
+	}
+
+	/// <summary>No pose is animated: a clip plays for its length in game time (Engine.Frame advances it), one at a time,
+	/// sending its events to the object's behaviours. AddClip also makes the first clip the default `clip` when none is set, for the host.</summary>
 	public class Animation : Behaviour {
 		public AnimationClip clip;
 		[SerializeField] List<AnimationClip> clips = new List<AnimationClip>();
+		AnimationClip playing;
+		float at;
+		readonly Queue<AnimationClip> queued = new Queue<AnimationClip>();
 		public void AddClip(AnimationClip clip, string newName) {
 			clips.Add(clip.name == newName ? clip : new AnimationClip(newName, clip.length));
 			this.clip ??= clip;
 		}
-		/// <summary>True when a clip of that name is held.</summary>
-		public bool Play(string animation) => clips.Exists(c => c.name == animation);
-		public void PlayQueued(string animation) { }
-		public void Stop() { }
-		public void Rewind() { }
+		/// <summary>Stops the others and plays the clip from its start; false when no clip of that name is held.</summary>
+		public bool Play(string animation) {
+			Stop();
+			playing = clips.Find(c => c.name == animation);
+			return !(playing is null);
+		}
+		/// <summary>Plays the clip when the others end.</summary>
+		public void PlayQueued(string animation) {
+			if (playing is null) Play(animation); else queued.Enqueue(clips.Find(c => c.name == animation));
+		}
+		/// <summary>Stops all and rewinds.</summary>
+		public void Stop() { playing = null; queued.Clear(); at = 0; }
+		public void Rewind() => at = 0;
+		/// <summary>dt seconds of the playing clip pass: the events in them are sent (at its end, those at its length too)
+		/// and at its end the next queued clip takes the time left.</summary>
+		internal void Advance(float dt) {
+			float from = at;
+			at += dt;
+			while (!(playing is null)) {
+				AnimationClip c = playing;
+				bool ends = at >= c.length;
+				foreach (AnimationEvent e in c.events.ToArray())
+					if (playing == c && e.time >= from && (e.time < at || ends)) SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
+				if (!ends || playing != c) return;
+				at -= c.length;
+				from = 0;
+				playing = queued.Count > 0 ? queued.Dequeue() : null;
+			}
+		}
 	}
 
 	public class ParticleEmitter : Component {

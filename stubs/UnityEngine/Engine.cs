@@ -74,7 +74,7 @@ namespace UnityEngine {
 			for (int i = (int)Math.Round(seconds * 30f); i > 0; i--) Frame();
 		}
 
-		/// <summary>One frame of 1/30 s: mouse events, Start, FixedUpdate, Update, coroutines, OnGUI, destroys; then the clock advances and the input down/up flags are cleared.</summary>
+		/// <summary>One frame of 1/30 s: mouse events, Start, FixedUpdate, Update, coroutines, animations, OnGUI, destroys; then the clock advances and the input down/up flags are cleared.</summary>
 		public static void Frame() {
 			frame++;
 			MouseEvents.Dispatch();
@@ -83,6 +83,8 @@ namespace UnityEngine {
 			Call("FixedUpdate");
 			Call("Update");
 			Coroutines.ResumeAll();
+			foreach (Animation a in scene.SelectMany(g => g.components.OfType<Animation>()).ToArray())
+				if (a._enabled && a.gameObject._active && !a.destroyed) a.Advance(Time.deltaTime);
 			GUI.BeginFrame();
 			foreach (MonoBehaviour b in Running())
 				if (b.started && Runs(b) && Messages.Find(b.GetType(), "OnGUI").Length > 0) { GUI.BeginCall(); Messages.Send(b, "OnGUI", null); }
