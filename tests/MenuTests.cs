@@ -190,6 +190,11 @@ public class MenuTests
 		Assert.False(game.Shows("LOGO"));
 		game.Do("key LeftControl+Alpha4");
 		Assert.Equal(2, Time.timeScale);
+		game.Do("key LeftControl+Alpha4", "key LeftControl+Alpha4");
+		Vector3 camera = Camera.main.transform.position;
+		game.Do("mouse 0 0", "wait 1");
+		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(camera, Camera.main.transform.position);
 	}
 
 	[Fact]

@@ -164,7 +164,7 @@ public class Session
 	public void Drag(string[] from, Func<Node> target)
 	{
 		Assert.True(from != null, "nothing to drag");
-		Do("mouse " + from[1] + " " + from[2], "down", "wait 0.5");
+		Do("mouse " + from[1] + " " + from[2], "down", "wait 1");
 		Node node = target();
 		// The camera refits the tree while it changes, so the pointer follows the target until the
 		// game shows it hovered.

@@ -16,12 +16,12 @@ namespace UnityEngine {
 		/// <summary>Input settings: button name -> keys, for Input.GetButton*.</summary>
 		public static Dictionary<string, KeyCode[]> buttons = new Dictionary<string, KeyCode[]>();
 
-		internal const float FrameTime = 1f / 30f;
+		internal const float FrameTime = 1f / 30f, FixedTime = 0.02f;
 		/// <summary>Scene objects in creation order; prefab objects apart.</summary>
 		internal static readonly List<GameObject> scene = new List<GameObject>();
 		internal static readonly List<GameObject> prefabs = new List<GameObject>();
 		internal static long frame;
-		internal static double time;
+		internal static double time, fixedTime;
 		static bool loading;
 		static readonly List<Component> loaded = new List<Component>();
 		static readonly List<(Object obj, double due)> doomed = new List<(Object, double)>();
@@ -39,7 +39,7 @@ namespace UnityEngine {
 			loaded.Clear();
 			loading = false;
 			frame = 0;
-			time = 0;
+			time = fixedTime = 0;
 			Time.timeScale = 1f;
 			Input.Clear();
 			GUI.Clear();
@@ -74,13 +74,14 @@ namespace UnityEngine {
 			for (int i = (int)Math.Round(seconds * 30f); i > 0; i--) Frame();
 		}
 
-		/// <summary>One frame of 1/30 s: mouse events, Start, FixedUpdate, Update, coroutines, animations, OnGUI, destroys; then the clock advances and the input down/up flags are cleared.</summary>
+		/// <summary>One frame of 1/30 s: mouse events, Start, FixedUpdate once per 0.02 s step of game time that fits by the frame's end,
+		/// Update, coroutines, animations, OnGUI, destroys; then the clock advances and the input down/up flags are cleared.</summary>
 		public static void Frame() {
 			frame++;
 			MouseEvents.Dispatch();
 			foreach (MonoBehaviour b in Running())
 				if (!b.started && Runs(b)) { b.started = true; Messages.Send(b, "Start", null); }
-			Call("FixedUpdate");
+			for (; fixedTime + FixedTime <= time + Time.deltaTime + 1e-6; fixedTime += FixedTime) Call("FixedUpdate");
 			Call("Update");
 			Coroutines.ResumeAll();
 			foreach (Animation a in scene.SelectMany(g => g.components.OfType<Animation>()).ToArray())
