@@ -131,9 +131,14 @@ public class EditorTests
 
 		game.Drag(game.Find("WorkingSimulation/Nodes/MLL"), () => game.Working.mainNode.rightNode.leftNode);
 		string spliced = Xml(game.Working);
+		ClickGui(game, "TextField", "NoPrefixSet");
+		for(int i = 0; i < 11; i++)
+			game.Do("key Backspace");
+		game.Do("type mine");
+		ClickGui(game, "Button", "Set File Prefix");
 		ClickGui(game, "Button", "Save Sequence", 3);
 		XmlDocument saved = new XmlDocument();
-		saved.Load(Path.Combine(game.dataPath, "Resources", "Sequences", "NoPrefixSet_sequence_05.xml"));
+		saved.Load(Path.Combine(game.dataPath, "Resources", "Sequences", "mine_sequence_05.xml"));
 		Assert.Equal("1", saved.DocumentElement.GetAttribute("splices"));
 		Assert.Equal(Xml(level.start), Xml(saved.DocumentElement["start"]));
 		Assert.Equal(spliced, Xml(saved.DocumentElement["solution"]));

@@ -1,4 +1,4 @@
-// Stand-in for the Unity 3.x engine: IMGUI (GUI and GUILayout) with clicks, focus and typing from the device, and the record of what was drawn.
+// Stand-in for the Unity 3.x engine: IMGUI (GUI and GUILayout) with clicks, focus, typing and Backspace from the device, and the record of what was drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,7 +6,7 @@ using System.Linq;
 namespace UnityEngine {
 	/// <summary>One OnGUI call a frame. A mouse press this frame inside a control (GUI coordinates: origin top left,
 	/// y down) presses a button, flips a toggle, picks a grid cell or focuses a text field; typed text goes into the
-	/// focused field. A press is taken by the first enabled control that contains it.</summary>
+	/// focused field, whose last character Backspace deletes. A press is taken by the first enabled control that contains it.</summary>
 	public static class GUI {
 		public static bool enabled = true;
 		public static Color color = Color.white;
@@ -55,6 +55,7 @@ namespace UnityEngine {
 		static string Field(string kind, Rect position, string text, int maxLength) {
 			int id = nextId++;
 			if (id == focus && typed.Length > 0 && enabled) { text = (text ?? "") + typed; typed = ""; }
+			if (id == focus && enabled && Input.GetKeyDown(KeyCode.Backspace) && text?.Length > 0) text = text.Remove(text.Length - 1);
 			if (text != null && text.Length > maxLength) text = text.Substring(0, maxLength);
 			if (Draw(kind, text, position)) focus = id;
 			return text;
