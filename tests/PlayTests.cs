@@ -70,7 +70,7 @@ public class MutateTests
 			Session game = new Session();
 			game.OpenLevel(id);
 			Simulation sim = game.Working;
-			Assert.True(sim.currentDepth > 0);
+			Assert.True(sim.currentDepth > 0 && game.Shows("DepthIndicator"));
 			if(id == 7)
 				game.Do("key Space", "wait 0.5");
 			else if(id == 14)
@@ -79,6 +79,7 @@ public class MutateTests
 				game.Click("Nodes/M/MutateControl", 0.5f);
 			Assert.Equal(Splice.Slides.simulationSlide.targetSimulation.mainNode.hash(), sim.mainNode.hash());
 			Assert.Equal(-1, sim.currentDepth);
+			Assert.False(game.Shows("DepthIndicator"));
 			Assert.Equal(0, sim.spliceCount);
 			Assert.True(game.Shows("Scrubber/FrameMUTATE(Clone)"));
 		}
@@ -94,6 +95,7 @@ public class FloaterTests
 		game.OpenLevel(3);
 		Simulation sim = game.Working;
 		int floaters = game.Screen().FindAll(l => l[0].EndsWith("/Nodes/Floater")).Count;
+		Assert.Equal(floaters, game.Screen().FindAll(l => l[0].Contains("/FloaterTooltip(Clone)/") && l[0].EndsWith("/Title")).Count);
 		game.Drag("WorkingSimulation/Nodes/MR", l => l[0] == "Hud Player/Tooltip/Title");
 		Assert.Equal(floaters + 1, game.Screen().FindAll(l => l[0].EndsWith("/Nodes/Floater")).Count);
 		Assert.Null(sim.mainNode.rightNode);

@@ -93,8 +93,6 @@ public class iTween : MonoBehaviour
 		List<float> starts = new List<float>();
 		foreach(Renderer r in target.GetComponentsInChildren(typeof(Renderer)))
 		{
-			if(!r.sharedMaterial)
-				continue;
 			materials.Add(r.material);
 			starts.Add(r.material.color.a);
 		}

@@ -14,6 +14,7 @@
 // TextMesh, else the shared material's name, else its main texture's name, else "-". Objects are sorted by that camera's
 // depth, then by path (ordinal). GUI lines use GUI coordinates (origin top left, y down); Kind is Button, Label, Toggle,
 // TextField, TextArea or SelectionGrid (one line per cell); text is the label or the field's value.
+// An object whose renderer's material colour is fully transparent (alpha 0) is not visible.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -63,7 +64,7 @@ namespace UnityEngine {
 				if (!go._active || go.destroyed) continue;
 				Renderer r = go.GetComponent<Renderer>();
 				TextMesh tm = go.GetComponent<TextMesh>();
-				if (r is null ? tm is null : !r.enabled) continue;
+				if (r is null ? tm is null : !r.enabled || r._material?.color.a <= 0) continue;
 				foreach (Camera cam in cameras) {
 					if ((cam.cullingMask & (1 << go.layer)) == 0) continue;
 					Vector3 p = cam.WorldToScreenPoint(go.transform.position);
