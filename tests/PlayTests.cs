@@ -119,8 +119,11 @@ public class WinTests
 		Assert.True(level.GetComplete());
 		Assert.Equal(1, level.GetSplices());
 		Assert.True(Splice.Levels.GetLevel(1).GetAvailable());
-		Assert.Contains("Achievement unlocked: ACH_FIRST_SPLICE", game.Log);
 		Assert.Contains("Analytics event: game / Levels / Level 001 / Complete", game.Log);
+		game.Click("Win(Clone)/Restart", 4);
+		game.Play(level);
+		game.Do("wait 5");
+		Assert.Equal(2, game.Log.Split("Achievement unlocked: ACH_FIRST_SPLICE").Length);
 		game.Click("Win(Clone)/Next", 4);
 		Assert.Same(Splice.Slides.simulationSlide, Splice.Slides.currentSlide);
 		Assert.Equal(1, Splice.Levels.currentLevelId);

@@ -1,4 +1,4 @@
-// Stand-in for the Steam achievements back-end: achievements are recorded in memory and printed;
+// Stand-in for the Steam achievements back-end: achievements are recorded in memory and printed when new;
 // no Steam client and no network.
 using UnityEngine;
 using System.Collections.Generic;
@@ -21,8 +21,9 @@ namespace SteamPlatform
 
 		public virtual void UnlockAchievement(string id)
 		{
-			if(!achievements.Contains(id))
-				achievements.Add(id);
+			if(achievements.Contains(id))
+				return;
+			achievements.Add(id);
 			Debug.Log("Achievement unlocked: " + id);
 		}
 
