@@ -70,7 +70,7 @@ public class MutateTests
 			Session game = new Session();
 			game.OpenLevel(id);
 			Simulation sim = game.Working;
-			Assert.True(sim.currentDepth > 0);
+			Assert.True(sim.currentDepth > 0 && game.Shows("DepthIndicator"));
 			if(id == 7)
 				game.Do("key Space", "wait 0.5");
 			else if(id == 14)
@@ -79,6 +79,7 @@ public class MutateTests
 				game.Click("Nodes/M/MutateControl", 0.5f);
 			Assert.Equal(Splice.Slides.simulationSlide.targetSimulation.mainNode.hash(), sim.mainNode.hash());
 			Assert.Equal(-1, sim.currentDepth);
+			Assert.False(game.Shows("DepthIndicator"));
 			Assert.Equal(0, sim.spliceCount);
 			Assert.True(game.Shows("Scrubber/FrameMUTATE(Clone)"));
 		}
@@ -94,6 +95,7 @@ public class FloaterTests
 		game.OpenLevel(3);
 		Simulation sim = game.Working;
 		int floaters = game.Screen().FindAll(l => l[0].EndsWith("/Nodes/Floater")).Count;
+		Assert.Equal(floaters, game.Screen().FindAll(l => l[0].Contains("/FloaterTooltip(Clone)/") && l[0].EndsWith("/Title")).Count);
 		game.Drag("WorkingSimulation/Nodes/MR", l => l[0] == "Hud Player/Tooltip/Title");
 		Assert.Equal(floaters + 1, game.Screen().FindAll(l => l[0].EndsWith("/Nodes/Floater")).Count);
 		Assert.Null(sim.mainNode.rightNode);
@@ -117,8 +119,11 @@ public class WinTests
 		Assert.True(level.GetComplete());
 		Assert.Equal(1, level.GetSplices());
 		Assert.True(Splice.Levels.GetLevel(1).GetAvailable());
-		Assert.Contains("Achievement unlocked: ACH_FIRST_SPLICE", game.Log);
 		Assert.Contains("Analytics event: game / Levels / Level 001 / Complete", game.Log);
+		game.Click("Win(Clone)/Restart", 4);
+		game.Play(level);
+		game.Do("wait 5");
+		Assert.Equal(2, game.Log.Split("Achievement unlocked: ACH_FIRST_SPLICE").Length);
 		game.Click("Win(Clone)/Next", 4);
 		Assert.Same(Splice.Slides.simulationSlide, Splice.Slides.currentSlide);
 		Assert.Equal(1, Splice.Levels.currentLevelId);
@@ -149,9 +154,14 @@ public class WinTests
 		game.SpliceTo("L", "RR", "LEFT");
 		Assert.False(game.Shows("SplicesExhausted/Text"));
 		game.SpliceTo("RRL", "", "LEFT");
-		game.Do("wait 0.5");
 		Assert.Equal(2, game.Working.spliceCount);
 		Assert.True(game.Shows("SplicesExhausted/Text"));
+		game.Do("key LeftArrow", "wait 1");
+		Assert.False(game.Shows("SplicesExhausted/Text"));
+		game.Do("key RightArrow");
+		Assert.True(game.Shows("SplicesExhausted/Text"));
+		game.Do("key R", "wait 1");
+		Assert.False(game.Shows("SplicesExhausted/Text"));
 	}
 }
 
