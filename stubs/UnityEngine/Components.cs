@@ -7,7 +7,7 @@ namespace UnityEngine {
 	public class Material : Object {
 		public Color color = Color.white;
 		public Texture mainTexture;
-		public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
+		public Vector2 mainTextureOffset;
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		public Material(string name) { this.name = name; }
 		public Material(Material source) {
@@ -15,7 +15,6 @@ namespace UnityEngine {
 			color = source.color;
 			mainTexture = source.mainTexture;
 			mainTextureOffset = source.mainTextureOffset;
-			mainTextureScale = source.mainTextureScale;
 			colors = new Dictionary<string, Color>(source.colors);
 		}
 		/// <summary>"_Color" is the main color.</summary>
