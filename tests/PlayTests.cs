@@ -156,9 +156,13 @@ public class WinTests
 		game.SpliceTo("RRL", "", "LEFT");
 		Assert.Equal(2, game.Working.spliceCount);
 		Assert.True(game.Shows("SplicesExhausted/Text"));
-		game.Do("key LeftArrow", "wait 1");
-		Assert.False(game.Shows("SplicesExhausted/Text"));
-		game.Do("key RightArrow");
+		// On the target over the budget the popup stays until the count is back within it.
+		game.SpliceTo("RR", "L", "LEFT");
+		game.Do("wait 2");
+		Assert.True(game.Shows("SplicesExhausted/Text"));
+		game.Do("key LeftArrow", "key LeftArrow", "wait 1");
+		Assert.True(game.Shows("\"0 of 1 splice\"") && !game.Shows("SplicesExhausted/Text"));
+		game.Do("key RightArrow", "key RightArrow", "wait 2");
 		Assert.True(game.Shows("SplicesExhausted/Text"));
 		game.Do("key R", "wait 1");
 		Assert.False(game.Shows("SplicesExhausted/Text"));
