@@ -25,18 +25,6 @@ public class MenuTests
 			Splice.Levels.CompleteLevel(Splice.Levels.GetLevel(i), 1);
 	}
 
-	// From the logo, with levels 0-47 complete: opens level 48 (STR.707), steps through its saved
-	// solution (End), then Next on the win slide.
-	static void WinTheLastLevel(Session game)
-	{
-		Complete(0, 48);
-		game.Click("LOGO");
-		game.Click("STR.707");
-		game.Working.LoadCommands(Splice.Levels.currentLevel.commands);
-		game.Do("key End", "wait 6");
-		game.Click("NEXT");
-	}
-
 	[Fact]
 	public void LogoOpensTheLevelSelectOfTheCurrentSequence()
 	{
@@ -144,7 +132,13 @@ public class MenuTests
 	public void DemoEndsWithTheDemoOverSlide()
 	{
 		Session game = new Session(build: BuildType.Demo);
-		WinTheLastLevel(game);
+		// Levels 0-47 complete, STR.707 won by stepping through its saved solution.
+		Complete(0, 48);
+		game.Click("LOGO");
+		game.Click("STR.707");
+		game.Working.LoadCommands(Splice.Levels.currentLevel.commands);
+		game.Do("key End", "wait 6");
+		game.Click("NEXT");
 		Assert.IsType<DemoOverSlide>(Splice.Slides.currentSlide);
 		Assert.Null(Object.FindObjectOfType(typeof(GameOverSlide)));
 		game.Click("PREORDER");

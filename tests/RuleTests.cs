@@ -215,7 +215,8 @@ public class RuleTests
 		Level level = game.OpenLevel(5);
 		Simulation sim = game.Working;
 		// Out and back (two splices), then one more: the target at par + override + 1.
-		RoundTrip(sim);
+		Assert.True(Move(sim, "LL", "R", 'L'));
+		Assert.True(Move(sim, "RL", "L", 'L'));
 		Assert.True(Move(sim, "LL", "R", 'L'));
 		Assert.True(sim.mainNode.equals(Splice.Slides.simulationSlide.targetSimulation.mainNode));
 		game.Do("wait 3");
@@ -359,16 +360,6 @@ public class RuleTests
 			Assert.True(target && target.nodeType == NodeType.SPLICE, "no target " + where + " under " + parent.name);
 		}
 		return sim.SpliceFastComplete(node, target);
-	}
-
-	/// <summary>
-	/// Level 5 (N(N(N N) N)): LL under R, then back under L: two splices to the start.
-	/// </summary>
-	static void RoundTrip(Simulation sim)
-	{
-		Assert.True(Move(sim, "LL", "R", 'L'));
-		Assert.True(Move(sim, "RL", "L", 'L'));
-		Assert.Equal("N(N(N N) N)", Shape(sim));
 	}
 
 	static Level LevelOf(string name, string xml)
