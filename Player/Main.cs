@@ -18,7 +18,8 @@ namespace Player
 			BuildType buildType = build >= 0 ? (BuildType)Enum.Parse(typeof(BuildType), args[build + 1]) : BuildType.src;
 			string prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "helix-puzzle");
 			Directory.CreateDirectory(prefs);
-			PlayerPrefs.path = Path.Combine(prefs, "playerprefs.txt");
+			// A demo is a product of its own: its progress never holds the epilogue's.
+			PlayerPrefs.path = Path.Combine(prefs, buildType == BuildType.Demo ? "demo-playerprefs.txt" : "playerprefs.txt");
 			Start(DataPath, editor, buildType);
 			string line;
 			while(!Engine.quit && (line = Console.ReadLine()) != null)
