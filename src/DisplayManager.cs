@@ -19,7 +19,7 @@ public class DisplayManager : Manager
 	
 	public float seekIntensity = 1.43f;
 	
-	public float seekResetAccel = -0.05f;
+	public float seekResetAccel = 0.05f;
 
 	public float nodeMaxRadians = 0.1f;
 	

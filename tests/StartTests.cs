@@ -12,6 +12,8 @@ public class StartTests
 		Assert.True(Splice.Levels.GetLevel(55).par > 0);
 		Assert.Equal(0, Splice.Colors.GetPaletteId());
 		Assert.Equal("Track 1", Splice.Music.GetBgm().source.clip.name);
+		game.Do("wait 1");
+		Assert.Equal(1f, Splice.Music.GetBgm().source.pitch);
 		game.Click("\"(C)\"");
 		Assert.Contains("OpenURL http://product-site.example", game.Log);
 	}
