@@ -87,9 +87,12 @@ public class StatHooks : MonoBehaviour
 			
 			if (this._currentLevel.isAngelic)
 			{
-				// Decrements on every qualifying completion, so replaying an angelic level can
-				// drive the count to zero early.
-				if (--this._unsolvedAngelics <= 0)
+				// Recounted from the saved splice counts, so replaying a solved angelic level leaves
+				// the count as it was.
+				this._unsolvedAngelics = 0;
+				this.CountAngelics(Splice.Levels.sequences);
+				this.CountAngelics(Splice.Levels.epilogueSequences);
+				if (this._unsolvedAngelics <= 0)
 					PlatformManager.Stats.UnlockAchievement("ACH_ALL_ANGELIC");
 				else
 					Debug.Log(this._unsolvedAngelics + " of " + this._numOfAngelics + 

@@ -142,6 +142,12 @@ public class WinTests
 		Assert.Contains("Achievement unlocked: ACH_FIRST_ANGELIC", game.Log);
 		Assert.Contains("Potential Angelic strands remain to be solved.", game.Log);
 		Assert.DoesNotContain("ACH_ALL_ANGELIC", game.Log);
+		// Solving it again leaves the count of those still to solve.
+		game.Click("Win(Clone)/Restart", 4);
+		game.Play(level);
+		game.Do("wait 5");
+		Assert.Contains("9 of 10 Potential", game.Log);
+		Assert.DoesNotContain("8 of 10", game.Log);
 		game.Click("Win(Clone)/Exit", 4);
 		Assert.IsType<LevelSelectSlide>(Splice.Slides.currentSlide);
 	}
