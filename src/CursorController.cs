@@ -205,7 +205,9 @@ public class CursorController : MonoBehaviour, IColorizable
 						{
 							if (flag)
 							{
-								Splice.Sfx.PlaySound("NodeHover", hoverNode.transform.position).ApplyEffect(new RandomPitchEffect(0.8f, 1.2f));
+								Sfx sfx = Splice.Sfx.PlaySound("NodeHover", hoverNode.transform.position);
+								if (sfx)
+									sfx.ApplyEffect(new RandomPitchEffect(0.8f, 1.2f));
 							}
 							simulation.HoverNode(hoverNode, true);
 						}
@@ -435,9 +437,8 @@ public class CursorController : MonoBehaviour, IColorizable
 
 	private void Redraw()
 	{
-		// Integer division: 360 / 7 gives 51, so with a marker count that does not divide 360 a
-		// small gap is left at the end. An empty list divides by zero.
-		float num = 360 / spliceMarkers.Count;
+		// The markers share the whole ring: seven markers get 51.4 degrees each.
+		float num = 360f / spliceMarkers.Count;
 		// Converts spacing, as arc length, to degrees (radians times 57.2958) so the gap between
 		// wedges stays the same width as the ring resizes.
 		float num2 = spliceSpacing / ring.radius * 57.295776f;

@@ -13,7 +13,9 @@ public class EpiloguEditorMenuButton : HudButton {
 				base.OnMouseEnter();
 			else if (Splice.Slides.showEditor) {
 				gameObject.SendMessageUpwards("ButtonHover", this);
-				Splice.Sfx.PlaySound("UIHover").ApplyEffect(new RandomPitchEffect(0.7f, 1.3f));
+				Sfx sfx = Splice.Sfx.PlaySound("UIHover");
+				if (sfx)
+					sfx.ApplyEffect(new RandomPitchEffect(0.7f, 1.3f));
 			}
 		}
 	}

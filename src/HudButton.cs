@@ -26,7 +26,9 @@ public class HudButton : MonoBehaviour
 		{
 			this.gameObject.SendMessage("MouseEnter", this, SendMessageOptions.DontRequireReceiver);
 			// Each hover plays at a random pitch between 0.7 and 1.3.
-			Splice.Sfx.PlaySound("UIHover").ApplyEffect(new RandomPitchEffect(0.7f, 1.3f));
+			Sfx sfx = Splice.Sfx.PlaySound("UIHover");
+			if (sfx)
+				sfx.ApplyEffect(new RandomPitchEffect(0.7f, 1.3f));
 		}
 	}
 	

@@ -71,7 +71,11 @@ public class LevelSelectButton : HudButton, IColorizable
 
         // Colour follows the hover at once, but the sound plays only on an active, enabled button.
         if (isActive && enabled)
-            Splice.Sfx.PlaySound("UIHover").ApplyEffect(new RandomPitchEffect(0.7f, 1.3f));
+        {
+            Sfx sfx = Splice.Sfx.PlaySound("UIHover");
+            if (sfx)
+                sfx.ApplyEffect(new RandomPitchEffect(0.7f, 1.3f));
+        }
     }
 
     public override void OnMouseExit()

@@ -37,8 +37,9 @@ public class PlayInputHandler : InputHandler
 	public virtual void OnMutateMouseEnter()
 	{
 		simulation.HoverNode(simulation.mainNode, true);
-		Splice.Sfx.PlaySound("NodeHover", simulation.mainNode.transform.position)
-			.ApplyEffect(new RandomPitchEffect(0.8f, 1.2f));
+		Sfx sfx = Splice.Sfx.PlaySound("NodeHover", simulation.mainNode.transform.position);
+		if(sfx)
+			sfx.ApplyEffect(new RandomPitchEffect(0.8f, 1.2f));
 	}
 
 	public virtual void OnMutateMouseExit()
@@ -78,8 +79,11 @@ public class PlayInputHandler : InputHandler
 				// Checked before ScaleNode(true) so the hover sound plays once per newly hovered
 				// node.
 				if(!hoverNode.isScaled)
-					Splice.Sfx.PlaySound("NodeHover", hoverNode.transform.position)
-						.ApplyEffect(new RandomPitchEffect(1.2f, 1.6f));
+				{
+					Sfx sfx = Splice.Sfx.PlaySound("NodeHover", hoverNode.transform.position);
+					if(sfx)
+						sfx.ApplyEffect(new RandomPitchEffect(1.2f, 1.6f));
+				}
 				
 				hoverNode.ScaleNode(true);
 				lastHoverNode = hoverNode;
@@ -103,8 +107,8 @@ public class PlayInputHandler : InputHandler
 		else
 		{
 			yield return null;
-			// The restarted copy was started by reference, so stopping by name may not end it.
-			StartCoroutine(UpdatePosition());
+			// Restarted by name too, so StopCoroutine("UpdatePosition") ends it.
+			StartCoroutine("UpdatePosition");
 		}
 	}
 

@@ -31,7 +31,9 @@ public class ScrubberArrowController : MonoBehaviour, IColorizable
 	public virtual void OnMouseEnter()
 	{
 		quad.color = highlightColor;
-		Splice.Sfx.PlaySound("UIHover").ApplyEffect(new RandomPitchEffect(0.7f, 1.3f));
+		Sfx sfx = Splice.Sfx.PlaySound("UIHover");
+		if(sfx)
+			sfx.ApplyEffect(new RandomPitchEffect(0.7f, 1.3f));
 	}
 
 	public virtual void OnMouseExit()

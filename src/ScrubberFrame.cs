@@ -89,7 +89,9 @@ public class ScrubberFrame : MonoBehaviour, IColorizable
 	public virtual void OnMouseEnter()
 	{
 		RuntimeServices.SetProperty(_quad, "color", _hoverColor);
-		Splice.Sfx.PlaySound("UIHover").ApplyEffect(new RandomPitchEffect(0.7f, 1.3f));
+		Sfx sfx = Splice.Sfx.PlaySound("UIHover");
+		if(sfx)
+			sfx.ApplyEffect(new RandomPitchEffect(0.7f, 1.3f));
 	}
 
 	public virtual void OnMouseExit()
