@@ -69,9 +69,9 @@ public class Attractor : MonoBehaviour {
 
 			dirToChild.Normalize();
 			// Push away from each close neighbour, weakened with distance: at lenToChild 0.5 and
-			// repelStrength 1 the push is 2 units. Two objects at the same point give a zero
-			// length and a non-finite push.
-			dirToChild *= -repelStrength / lenToChild ;
+			// repelStrength 1 the push is 2 units. Two objects at the same point have no
+			// direction and push each other not at all.
+			dirToChild *= lenToChild > 0 ? -repelStrength / lenToChild : 0;
 
 			repelDirection += dirToChild;
 		}

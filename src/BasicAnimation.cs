@@ -10,6 +10,7 @@ public class BasicAnimation : MonoBehaviour {
 	public Texture finalFrameOverride;
 
 	private Quad _quad;
+	private Texture _sheet;
 	private bool _isPlaying;
 	
 	[SerializeField]
@@ -21,6 +22,7 @@ public class BasicAnimation : MonoBehaviour {
 	
 	public void Start () {
 		_quad = GetComponent<Quad>();
+		_sheet = renderer.sharedMaterial.mainTexture;
 		_quad.uvTiling = new Vector2(frameWidth,frameHeight);
 		UpdateFrame();
 	}
@@ -43,8 +45,8 @@ public class BasicAnimation : MonoBehaviour {
 		UpdateFrame();
 	}
 	public void UpdateFrame(){
-		// On the last frame the whole texture is swapped for the override, and the sheet tiling is
-		// restored on the next UpdateFrame.
+		// On the last frame the whole texture is swapped for the override, and the sheet and its
+		// tiling are restored on the next UpdateFrame.
 		if(finalFrameOverride && _currentFrame == numFrames - 1){
 			if(_quad){
 				_quad.uvOffset = Vector2.zero;
@@ -63,6 +65,8 @@ public class BasicAnimation : MonoBehaviour {
 		int indexY = (_currentFrame / tilesWide) + 1;
 		if(_quad){
 			_quad.uvTiling = new Vector2(frameWidth,frameHeight);
+			if(finalFrameOverride)
+				renderer.material.mainTexture = _sheet;
 			_quad.uvOffset = new Vector2(indexX * frameWidth, 1 - indexY * frameHeight);
 		}
 	}

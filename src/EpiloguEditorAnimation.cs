@@ -145,10 +145,10 @@ public class EpiloguEditorAnimation : MonoBehaviour {
 		if (isEpilogue && isEditor) {
 			switch (buttonObject.gameObject.name) {
 			case "Epilogue" :
-				isEditor = false;
+				isEpilogue = false;
 				break;
 			case "Editor" :
-				isEpilogue = false;
+				isEditor = false;
 				break;
 			}
 		}

@@ -42,6 +42,7 @@ public class FloaterTooltip : MonoBehaviour
 						this.StartCoroutine(this.FadeToTooltip(this.leftTooltip, this.rightTooltip, this.fadeTime));
 					
 					this._swapTime = this.swapTime;
+					this._lastSign = sign;
 				}
 			}
 			else if (this._currentTooltip)

@@ -120,16 +120,16 @@ public class HelpSlide : Slide, IColorizable
 
     public override System.Collections.IEnumerator Rotate(float degrees)
     {
-        Vector3 target = new Vector3(center.localEulerAngles.x, center.localEulerAngles.y - degrees, center.localEulerAngles.z);
+        Vector3 target = new Vector3(center.localEulerAngles.x, Mathf.Repeat(center.localEulerAngles.y - degrees, 360), center.localEulerAngles.z);
 
         while (true)
         {
             yield return null;
-            // Steps at most 2 radians per frame. The loop ends only on an exact match with target,
-            // so it keeps running until the Euler angles reach that value exactly.
+            // Steps at most 2 radians per frame. The target is kept within 0-360, as the Euler
+            // angles read back are, and is reached within 0.01 degrees.
             center.localEulerAngles = Vector3.RotateTowards(center.localEulerAngles, target, 2, 2);
             print("Target is" + target + " and current is" + center.localEulerAngles);
-            if (center.localEulerAngles == target)
+            if (Vector3.Distance(center.localEulerAngles, target) < 0.01f)
             {
                 print("Okay");
                 break;

@@ -150,7 +150,7 @@ public class Hud : MonoBehaviour
 		// A negative depth falls back to the last positive one, so the ring keeps its offset while
 		// fading out.
 		int _sls = this.simulation.currentDepth >= 0 ? this.simulation.currentDepth : this.lastDepth;
-		this.depthIndicator.radius = Mathf.MoveTowards(this.depthIndicator.radius, this.simulation.currentDepth * this._mainNodeMap.radius, Splice.Display.currentNodeMaxMagnitude / 2);
+		this.depthIndicator.radius = Mathf.MoveTowards(this.depthIndicator.radius, _sls * this._mainNodeMap.radius, Splice.Display.currentNodeMaxMagnitude / 2);
 		// The ring is pushed 0.75 units per depth level along the slide normal.
 		this.depthIndicator.transform.position = this.depthIndicator.transform.position + (((_sls * 0.75f)) * this.simulation.slide.normal);
 		// Thickness swings between 2 and 4 over time.

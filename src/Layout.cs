@@ -35,7 +35,8 @@ public class Layout : MonoBehaviour
 	public virtual IEnumerator UpdatePositions()
 	{
 		foreach(LayoutAnchor anchor in anchors)
-			anchor.UpdatePosition();
+			if(anchor)
+				anchor.UpdatePosition();
 		
 		yield return new WaitForSeconds(2);
 		StartCoroutine(UpdatePositions());

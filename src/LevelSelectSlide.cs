@@ -163,8 +163,8 @@ public class LevelSelectSlide : Slide
         float t = Time.time;
         while (Time.time - t < duration)
         {
-            // Random.value may return 1, which would give an index equal to Count.
-            string glitchText = glitchWords[(int)(Random.value * glitchWords.Count)];
+            // The integer Range excludes Count.
+            string glitchText = glitchWords[Random.Range(0, glitchWords.Count)];
             glitchText = Scramble(glitchText);
             title.text = string.Format(glitchText + numberFormat, sequence.id % 7 + 1);
             yield return new WaitForSeconds(frequency);
@@ -182,7 +182,7 @@ public class LevelSelectSlide : Slide
         var i = @string.Length;
         while (--i >= 0)
         {
-            var randomIndex = (int)(Random.value * @string.Length);
+            var randomIndex = Random.Range(0, @string.Length);
             result += @string.Substring(randomIndex, 1);
             @string = @string.Remove(randomIndex, 1);
         }

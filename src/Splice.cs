@@ -140,8 +140,8 @@ public class Splice : Managers {
 				int n2 = lvlSelectSlide.id;
 				lvlSelectSlide = Slides.ViewSlide(n2 + 1, true, slidesList) as LevelSelectSlide;
 				Sequence sequence = Levels.GetSequence(mutate);
-				// A missing next sequence ends the game only if the cloud flag GameFinished is 1.
-				// Otherwise sequence stays null and is dereferenced in the else branch.
+				// A missing next sequence ends the game only if the cloud flag GameFinished is 1;
+				// otherwise nothing is built for it.
 				if(sequence == null && PlatformManager.Cloud.GetInt("GameFinished") == 1) {
 					Slides.simulationSlide.Clear();
 					// The epilogue helix has its own ending slide. A demo build overrides either
@@ -153,7 +153,7 @@ public class Splice : Managers {
 					Slides.PositionSlides();
 					Slides.ViewSlide(slide, true);
 				}
-				else {
+				else if(sequence != null) {
 					// ViewSlide returned nothing castable at n2 + 1, so the level-select slide for
 					// the next sequence is built on demand.
 					if(!lvlSelectSlide) {

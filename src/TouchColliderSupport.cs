@@ -57,7 +57,7 @@ public class TouchColliderSupport : MonoBehaviour
 		if (debugPosition == true)
 		{
 			Gizmos.color = Color.red;
-			Gizmos.DrawRay(this._ray.origin, this._ray.direction * float.PositiveInfinity);
+			Gizmos.DrawRay(this._ray.origin, this._ray.direction * 1000);
 		}
 	}
 }
