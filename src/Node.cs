@@ -1,9 +1,7 @@
 using System;
-using Boo.Lang.Runtime;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable()]
 public class Node : MonoBehaviour, IEnumerable
@@ -108,7 +106,7 @@ public class Node : MonoBehaviour, IEnumerable
 
 	public void PositionUpdate ()
 	{
-		if ((bool)(parentNode)) {
+		if (parentNode) {
 			Vector3 directionOfStrand = parentNode.transform.position - transform.position;
 			// Turns the offset around rotationCenter toward the target by at most the display's
 			// per-frame angle and magnitude limits. The node therefore swings along an arc instead
@@ -133,7 +131,7 @@ public class Node : MonoBehaviour, IEnumerable
 			transform.LookAt (transform.position - targetNormal, directionOfStrand);
 			float directionVariance = Vector3.Angle (directionOfStrand, transform.up);
 			transform.Rotate (directionVariance, 0, 0);
-			if ((bool)(connector)) {
+			if (connector) {
 				float padding = 1.25f;
 				Vector3 start = transform.TransformPoint (Vector3.up * padding);
 				Vector3 end = parentNode.transform.TransformPoint (Vector3.down * padding);
@@ -149,10 +147,8 @@ public class Node : MonoBehaviour, IEnumerable
 
 	public void SetHoverable (bool value)
 	{
-		System.Collections.IEnumerator enumerator = (UnityRuntimeServices.GetEnumerator (this));
-		while (enumerator.MoveNext()) {
-			Node node = ((Node)RuntimeServices.Coerce (enumerator.Current, typeof(Node)));
-			if ((bool)(node.cursorCallback)) {
+		foreach (Node node in this) {
+			if (node.cursorCallback) {
 				node.cursorCallback.enabled = value;
 			}
 		}
@@ -174,10 +170,7 @@ public class Node : MonoBehaviour, IEnumerable
 		int depth = 0;
 		List<Node> nodes = GetNodesAtRelativeDepth (depth);
 		while (nodes.Count > 0) {
-			Node node;
-			System.Collections.IEnumerator enumerator = (UnityRuntimeServices.GetEnumerator (nodes));
-			while (enumerator.MoveNext()) {
-				node = ((Node)RuntimeServices.Coerce (enumerator.Current, typeof(Node)));
+			foreach (Node node in nodes) {
 				if (node.nodeType != NodeType.NORMAL) {
 					return depth;
 				}
@@ -193,10 +186,10 @@ public class Node : MonoBehaviour, IEnumerable
 		if (depth == 0) {
 			_nodes.Add (this);
 		} else {
-			if ((bool)(_leftNode)) {
+			if (_leftNode) {
 				_nodes.AddRange (_leftNode.GetNodesAtRelativeDepth (depth - 1));
 			}
-			if ((bool)(_rightNode)) {
+			if (_rightNode) {
 				_nodes.AddRange (_rightNode.GetNodesAtRelativeDepth (depth - 1));
 			}
 		}
@@ -207,7 +200,7 @@ public class Node : MonoBehaviour, IEnumerable
 	{
 		Node result = this;
 		Node node;
-		for (node = result.leftNode; (bool)(node); node = result.leftNode) {
+		for (node = result.leftNode; node; node = result.leftNode) {
 			result = node;
 		}
 		return result;
@@ -242,7 +235,7 @@ public class Node : MonoBehaviour, IEnumerable
 			} else if (Equals (direction, "R")) {
 				result = rightNode.GetNodeByCoordinateString (remainder);
 			} else {
-				Debug.LogWarning (RuntimeServices.op_Addition ("Bad Coordinate. Remainder: ", remainder));
+				Debug.LogWarning ("Bad Coordinate. Remainder: " + remainder);
 				result = null;
 			}
 		}
@@ -252,10 +245,10 @@ public class Node : MonoBehaviour, IEnumerable
 	public int GetChildCount ()
 	{
 		int c = 0;
-		if ((bool)(leftNode)) {
+		if (leftNode) {
 			c += leftNode.GetChildCount ();
 		}
-		if ((bool)(rightNode)) {
+		if (rightNode) {
 			c += rightNode.GetChildCount ();
 		}
 		return c + 1;
@@ -264,10 +257,10 @@ public class Node : MonoBehaviour, IEnumerable
 	public void Activate (bool value)
 	{
 		_active = value;
-		if ((bool)(leftNode)) {
+		if (leftNode) {
 			leftNode.Activate (value);
 		}
-		if ((bool)(rightNode)) {
+		if (rightNode) {
 			rightNode.Activate (value);
 		}
 	}
@@ -287,7 +280,7 @@ public class Node : MonoBehaviour, IEnumerable
 		} else if (!(_rightNode)) {
 			_rightNode = node;
 		} else {
-			Debug.LogError (RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition ("Unable to append ", node), " to "), this), "; full."));
+			Debug.LogError ("Unable to append " + node + " to " + this + "; full.");
 		}
 		node.parentNode = this;
 	}
@@ -316,9 +309,9 @@ public class Node : MonoBehaviour, IEnumerable
 			return;
 		}
 		node.Detach ();
-		if ((bool)(_leftNode)) {
-			if ((bool)(_rightNode) && _rightNode != node) {
-				Debug.LogError (RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition ("Unable to appendLeft ", node), " to "), this));
+		if (_leftNode) {
+			if (_rightNode && _rightNode != node) {
+				Debug.LogError ("Unable to appendLeft " + node + " to " + this);
 			} else {
 				_rightNode = _leftNode;
 			}
@@ -336,9 +329,9 @@ public class Node : MonoBehaviour, IEnumerable
 			return;
 		}
 		node.Detach ();
-		if ((bool)(_rightNode)) {
-			if ((bool)(_leftNode) && _leftNode != node) {
-				Debug.LogError (RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition ("Unable to appendRight ", node), " to "), this));
+		if (_rightNode) {
+			if (_leftNode && _leftNode != node) {
+				Debug.LogError ("Unable to appendRight " + node + " to " + this);
 			} else {
 				_leftNode = _rightNode;
 			}
@@ -360,9 +353,7 @@ public class Node : MonoBehaviour, IEnumerable
 	/// </summary>
 	public void SetChildrenSelectable (bool value)
 	{
-		System.Collections.IEnumerator enumerator = (UnityRuntimeServices.GetEnumerator (this));
-		while (enumerator.MoveNext()) {
-			Node child = ((Node)RuntimeServices.Coerce (enumerator.Current, typeof(Node)));
+		foreach (Node child in this) {
 			if (child != this) {
 				child.selectable = value;
 			}
@@ -371,7 +362,7 @@ public class Node : MonoBehaviour, IEnumerable
 
 	public void Detach ()
 	{
-		if ((bool)(parentNode)) {
+		if (parentNode) {
 			parentNode.RemoveNode (this);
 		}
 		_parentNode = null;
@@ -388,22 +379,20 @@ public class Node : MonoBehaviour, IEnumerable
 
 	public void Dispose ()
 	{
-		if ((bool)(parentNode)) {
+		if (parentNode) {
 			parentNode.RemoveNode (this);
 		}
-		if ((bool)(connector)) {
+		if (connector) {
 			GameObject.Destroy (connector.gameObject);
 		}
-		if ((bool)(gameObject)) {
+		if (gameObject) {
 			GameObject.Destroy (gameObject);
 		}
 	}
 
 	public void DisposeRecursively ()
 	{
-		System.Collections.IEnumerator enumerator = (UnityRuntimeServices.GetEnumerator (this));
-		while (enumerator.MoveNext()) {
-			Node child = ((Node)RuntimeServices.Coerce (enumerator.Current, typeof(Node)));
+		foreach (Node child in this) {
 			child.Dispose ();
 		}
 	}
@@ -416,25 +405,21 @@ public class Node : MonoBehaviour, IEnumerable
 
 	public void DisposeWithEffectRecursively ()
 	{
-		System.Collections.IEnumerator enumerator = (UnityRuntimeServices.GetEnumerator (this));
-		while (enumerator.MoveNext()) {
-			Node child = ((Node)RuntimeServices.Coerce (enumerator.Current, typeof(Node)));
+		foreach (Node child in this) {
 			child.DisposeWithEffect ();
 		}
 	}
 
 	public void PlayDisposeEffect ()
 	{
-		if ((bool)(destroyPrefab)) {
-			GameObject effect = (GameObject)UnityEngine.Object.Instantiate (destroyPrefab, transform.position, transform.rotation);
+		if (destroyPrefab) {
+			UnityEngine.Object.Instantiate (destroyPrefab, transform.position, transform.rotation);
 		}
 	}
 
 	public void PlayDisposeEffectRecursively ()
 	{
-		System.Collections.IEnumerator enumerator = (UnityRuntimeServices.GetEnumerator (this));
-		while (enumerator.MoveNext()) {
-			Node child = ((Node)RuntimeServices.Coerce (enumerator.Current, typeof(Node)));
+		foreach (Node child in this) {
 			child.PlayDisposeEffect ();
 		}
 	}
@@ -469,10 +454,10 @@ public class Node : MonoBehaviour, IEnumerable
 	{
 		string parentName = !(parentNode) ? string.Empty : parentNode.name;
 		name = parentName + direction;
-		if ((bool)(_leftNode)) {
+		if (_leftNode) {
 			_leftNode.SetNames ("L");
 		}
-		if ((bool)(_rightNode)) {
+		if (_rightNode) {
 			_rightNode.SetNames ("R");
 		}
 	}
@@ -482,7 +467,7 @@ public class Node : MonoBehaviour, IEnumerable
 		targetPosition = position;
 		targetNormal = normal;
 		// A root node keeps its previous target rotation.
-		if ((bool)(_parentNode)) {
+		if (_parentNode) {
 			targetRotation = Quaternion.FromToRotation (Vector3.up, _parentNode.targetPosition - targetPosition);
 		}
 	}
@@ -538,21 +523,21 @@ public class Node : MonoBehaviour, IEnumerable
 	{
 		if (_isHovered) {
 			renderer.sharedMaterial = hoverMaterial;
-			if ((bool)(icon)) {
+			if (icon) {
 				icon.color = Color.black;
 			}
 		} else {
-			if ((bool)(icon)) {
+			if (icon) {
 				icon.color = Color.white;
 			}
 			if (_isHighlighted) {
 				renderer.sharedMaterial = highlightMaterial;
-				if ((bool)(pulse)) {
+				if (pulse) {
 					pulse.enabled = true;
 				}
 			} else {
 				renderer.sharedMaterial = normalMaterial;
-				if ((bool)(pulse)) {
+				if (pulse) {
 					pulse.enabled = false;
 				}
 			}
@@ -567,17 +552,13 @@ public class Node : MonoBehaviour, IEnumerable
 	/// </summary>
 	public IEnumerator GetEnumerator ()
 	{
-		if ((bool)(leftNode)) {
-			System.Collections.IEnumerator leftEnumerator = (UnityRuntimeServices.GetEnumerator (leftNode));
-			while (leftEnumerator.MoveNext()) {
-				Node lNode = ((Node)RuntimeServices.Coerce (leftEnumerator.Current, typeof(Node)));
+		if (leftNode) {
+			foreach (Node lNode in leftNode) {
 				yield return lNode;
 			}
 		}
-		if ((bool)(rightNode)) {
-			System.Collections.IEnumerator rightEnumerator = (UnityRuntimeServices.GetEnumerator (rightNode));
-			while (rightEnumerator.MoveNext()) {
-				Node rNode = ((Node)RuntimeServices.Coerce (rightEnumerator.Current, typeof(Node)));
+		if (rightNode) {
+			foreach (Node rNode in rightNode) {
 				yield return rNode;
 			}
 		}
@@ -649,7 +630,7 @@ public class Node : MonoBehaviour, IEnumerable
 		// Assigning null while a parent exists only clears this node's slot in the parent and
 		// leaves _parentNode set. Detach clears _parentNode itself afterwards.
 		set {
-			if (((bool)(_parentNode) && value == null)) {
+			if (_parentNode && value == null) {
 				_parentNode.RemoveNode (this);
 			} else {
 				_parentNode = value;
@@ -688,7 +669,7 @@ public class Node : MonoBehaviour, IEnumerable
 		get {
 			return isLeftNode ? NodeOrientation.LEFT :
 				isRightNode ? NodeOrientation.RIGHT :
-				isExtraNode ? (((bool)(parentNode.leftNode) && parentNode.leftNode.nodeType == NodeType.SPLICE) ? NodeOrientation.RIGHT : NodeOrientation.LEFT) :
+				isExtraNode ? ((parentNode.leftNode && parentNode.leftNode.nodeType == NodeType.SPLICE) ? NodeOrientation.RIGHT : NodeOrientation.LEFT) :
 				NodeOrientation.NONE;
 		}
 	}
@@ -729,13 +710,13 @@ public class Node : MonoBehaviour, IEnumerable
 		string result = string.Empty;
 		if (leftNode != null) {
 			c += 1;
-			result = RuntimeServices.op_Addition (result, RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition ("Child", c), "{"), leftNode.hash ()), "}"));
+			result += "Child" + c + "{" + leftNode.hash () + "}";
 		}
 		if (rightNode != null) {
 			c += 1;
-			result = RuntimeServices.op_Addition (result, RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition ("Child", c), "{"), rightNode.hash ()), "}"));
+			result += "Child" + c + "{" + rightNode.hash () + "}";
 		}
-		result = RuntimeServices.op_Addition (result, RuntimeServices.op_Addition (RuntimeServices.op_Addition ("This:", c), nodeType.ToString ()));
+		result += "This:" + c + nodeType.ToString ();
 		return result;
 	}
 	
@@ -768,11 +749,11 @@ public class NodeCoordinate
 	/// </summary>
 	public virtual string Calculate (Node node, string val)
 	{
-		if ((bool)(node.parentNode)) {
+		if (node.parentNode) {
 			if (node == node.parentNode.leftNode) {
-				val = Calculate (node.parentNode, RuntimeServices.op_Addition ("L", val));
+				val = Calculate (node.parentNode, "L" + val);
 			} else if (node == node.parentNode.rightNode) {
-				val = Calculate (node.parentNode, RuntimeServices.op_Addition ("R", val));
+				val = Calculate (node.parentNode, "R" + val);
 			}
 		}
 		return val;
