@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 /// <summary>
 /// Draws the cursor: a centre dot, a ring that springs to the size of the hovered collider and
 /// snaps to its centre, and wedge markers around the ring that show the splices remaining, used and
@@ -128,7 +126,6 @@ public class CursorController : MonoBehaviour, IColorizable
 
 	public virtual void Update()
 	{
-		CursorController cursorController = this;
 		// Unity's null test is used so that a destroyed simulation is treated as absent.
 		if (!Splice.Slides.simulationSlide.workingSimulation)
 		{
@@ -139,7 +136,7 @@ public class CursorController : MonoBehaviour, IColorizable
 			simulation = Splice.Slides.simulationSlide.workingSimulation;
 		}
 		cursorPosition = refCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 5));
-		RaycastHitInfo hit = cursorController.GetHit();
+		RaycastHitInfo hit = GetHit();
 		RaycastHit hitpoint = default(RaycastHit);
 		if (hit.hasHit)
 		{
@@ -187,11 +184,11 @@ public class CursorController : MonoBehaviour, IColorizable
 				ringSnapPosition = cursorPosition;
 				ringCurrentDestinationSize = ringOriginalSize;
 			}
-			if ((bool)simulation && !simulation.nodesLifted && simulation.winnableHack)
+			if (simulation && !simulation.nodesLifted && simulation.winnableHack)
 			{
 				// A sound plays only when a node becomes hovered, not on every frame it stays
 				// hovered.
-				bool flag = !hoverNode || !hoverNode.isHovered;
+				bool newlyHovered = !hoverNode || !hoverNode.isHovered;
 				// Unhovers the last node before testing the new hit, so at most one node is
 				// hovered at a time.
 				simulation.HoverNode(hoverNode, false);
@@ -203,7 +200,7 @@ public class CursorController : MonoBehaviour, IColorizable
 						hoverNode = (Node)hitpoint.transform.GetComponent(typeof(Node));
 						if (hoverNode.selectable)
 						{
-							if (flag)
+							if (newlyHovered)
 							{
 								Sfx sfx = Splice.Sfx.PlaySound("NodeHover", hoverNode.transform.position);
 								if (sfx)
@@ -219,14 +216,14 @@ public class CursorController : MonoBehaviour, IColorizable
 		{
 			ringSnapPosition = cursorPosition;
 			ringCurrentDestinationSize = ringOriginalSize;
-			if ((bool)simulation && !simulation.nodesLifted)
+			if (simulation && !simulation.nodesLifted)
 			{
 				simulation.HoverNode(hoverNode, false);
 			}
 		}
-		cursorController.UpdateCenter();
-		cursorController.UpdateRingsAndFill();
-		cursorController.UpdateSplices();
+		UpdateCenter();
+		UpdateRingsAndFill();
+		UpdateSplices();
 	}
 
 	private void UpdateCenter()
@@ -236,7 +233,6 @@ public class CursorController : MonoBehaviour, IColorizable
 
 	private void UpdateRingsAndFill()
 	{
-		CursorController cursorController = this;
 		ring.transform.position = Vector3.Lerp(ring.transform.position, ringSnapPosition, ringMovementSpeed);
 		// Damped spring: velocity grows with the distance from the target size and decays by
 		// ringDamping each frame. This is frame-based, so the feel depends on the frame rate.
@@ -252,53 +248,52 @@ public class CursorController : MonoBehaviour, IColorizable
 		}
 		// Adds half the stroke width so that the inner edge of the ring sits at ringCurrentSize.
 		ring.radius = ringCurrentSize + ringWidth / 2;
-		cursorController.Redraw();
+		Redraw();
 		highlightRing.transform.position = center.transform.position;
 	}
 
 	private void UpdateSplices()
 	{
-		CursorController cursorController = this;
-		bool flag = cursorController.ShouldShowNumber();
-		if (flag)
+		bool shouldShow = ShouldShowNumber();
+		if (shouldShow)
 		{
 			splicesAvailable = Splice.Levels.currentLevel.par + Splice.Levels.currentLevel.perfectOverride;
 			// Remaining equals par plus perfectOverride minus the working simulation's
 			// spliceCount, clamped by the setter to 0..marker count. Example: 3 + 1 - 2 gives 2
 			// lit wedges.
-			splicesRemaining = RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Subtraction", splicesAvailable, UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(Splice.Slides.currentSlide, "workingSimulation"), "spliceCount")));
+			splicesRemaining = splicesAvailable - ((SimulationSlide)Splice.Slides.currentSlide).workingSimulation.spliceCount;
 			// On the first frame the count appears with nothing left, the no-splices flash starts
 			// even though the count did not change.
 			if (!_lastShouldShow && splicesRemaining == 0)
 			{
-				cursorController.StopColorControl();
-				cursorController.StartColorControl("NoSplicesFlash");
+				StopColorControl();
+				StartColorControl("NoSplicesFlash");
 			}
 			else if (_lastSplicesRemaining > splicesRemaining)
 			{
-				cursorController.StopColorControl();
+				StopColorControl();
 				if (splicesRemaining == 0)
 				{
-					cursorController.StartColorControl("NoSplicesFlash");
+					StartColorControl("NoSplicesFlash");
 				}
 				else
 				{
-					cursorController.StartColorControl("UsedSpliceFlash");
+					StartColorControl("UsedSpliceFlash");
 				}
 			}
 			else if (_lastSplicesRemaining < splicesRemaining)
 			{
-				cursorController.StopColorControl();
+				StopColorControl();
 			}
 			_lastSplicesRemaining = splicesRemaining;
 		}
 		else
 		{
-			cursorController.StopColorControl();
+			StopColorControl();
 			splicesAvailable = 0;
 			splicesRemaining = 0;
 		}
-		_lastShouldShow = flag;
+		_lastShouldShow = shouldShow;
 	}
 
 	/// <summary>
@@ -336,30 +331,14 @@ public class CursorController : MonoBehaviour, IColorizable
 	{
 		while (true)
 		{
-			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(spliceMarkers);
-			while (enumerator.MoveNext())
+			foreach (Wedge wedge in spliceMarkers)
 			{
-				object current = enumerator.Current;
-				if (!(current is Wedge))
-				{
-					current = RuntimeServices.Coerce(current, typeof(Wedge));
-				}
-				Wedge wedge = (Wedge)current;
 				wedge.SendMessage("FadeToColor", usedColor);
-				UnityRuntimeServices.Update(enumerator, wedge);
 			}
 			yield return new WaitForSeconds(noSpliceTime);
-			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(spliceMarkers);
-			while (enumerator2.MoveNext())
+			foreach (Wedge wedge in spliceMarkers)
 			{
-				object current = enumerator2.Current;
-				if (!(current is Wedge))
-				{
-					current = RuntimeServices.Coerce(current, typeof(Wedge));
-				}
-				Wedge wedge = (Wedge)current;
 				wedge.SendMessage("FadeToColor", flashColor);
-				UnityRuntimeServices.Update(enumerator2, wedge);
 			}
 			yield return new WaitForSeconds(noSpliceTime);
 		}
@@ -367,29 +346,12 @@ public class CursorController : MonoBehaviour, IColorizable
 
 	public virtual void FlashAll(Color color, float fadeTime)
 	{
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(spliceMarkers);
-		while (enumerator.MoveNext())
+		foreach (Wedge wedge in spliceMarkers)
 		{
-			object current = enumerator.Current;
-			if (!(current is Wedge))
-			{
-				current = RuntimeServices.Coerce(current, typeof(Wedge));
-			}
-			Wedge wedge = (Wedge)current;
-			CursorSpliceMarker component = wedge.GetComponent<CursorSpliceMarker>();
-			UnityRuntimeServices.Update(enumerator, wedge);
-			component.SetWaitToFade(fadeTime);
-			float r = color.r;
-			float g = color.g;
-			float b = color.b;
-			float a = color.a;
-			Color color2 = wedge.color;
+			wedge.GetComponent<CursorSpliceMarker>().SetWaitToFade(fadeTime);
 			// Keeps the higher alpha so a flash never makes a wedge more transparent than it
 			// already is.
-			Color color3 = new Color(r, g, b, Mathf.Max(a, color2.a));
-			UnityRuntimeServices.Update(enumerator, wedge);
-			wedge.color = color3;
-			UnityRuntimeServices.Update(enumerator, wedge);
+			wedge.color = new Color(color.r, color.g, color.b, Mathf.Max(color.a, wedge.color.a));
 		}
 	}
 
@@ -400,7 +362,7 @@ public class CursorController : MonoBehaviour, IColorizable
 	private RaycastHitInfo GetHit()
 	{
 		Ray ray = refCamera.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 5));
-		RaycastHit hitinfo = default(RaycastHit);
+		RaycastHit hitinfo;
 		RaycastHitInfo raycastHitInfo;
 		if (Physics.SphereCast(ray, hoverSphereCastWidth, out hitinfo, 99999, hoverSphereCastLayerMask))
 		{
@@ -419,34 +381,34 @@ public class CursorController : MonoBehaviour, IColorizable
 	/// </summary>
 	private bool ShouldShowNumber()
 	{
-		bool flag = Splice.Slides.currentSlide.GetType().Name == "SimulationSlide";
-		if (flag)
+		bool shouldShow = Splice.Slides.currentSlide.GetType().Name == "SimulationSlide";
+		if (shouldShow)
 		{
-			flag = !isHovering;
-			if (!flag)
+			shouldShow = !isHovering;
+			if (!shouldShow)
 			{
-				flag = isHovering;
-				if (flag)
+				shouldShow = isHovering;
+				if (shouldShow)
 				{
-					flag = hoverType != CursorHoverType.HudButton;
+					shouldShow = hoverType != CursorHoverType.HudButton;
 				}
 			}
 		}
-		return flag;
+		return shouldShow;
 	}
 
 	private void Redraw()
 	{
 		// The markers share the whole ring: seven markers get 51.4 degrees each.
-		float num = 360f / spliceMarkers.Count;
+		float markerDegrees = 360f / spliceMarkers.Count;
 		// Converts spacing, as arc length, to degrees (radians times 57.2958) so the gap between
 		// wedges stays the same width as the ring resizes.
-		float num2 = spliceSpacing / ring.radius * 57.295776f;
+		float spacingDegrees = spliceSpacing / ring.radius * Mathf.Rad2Deg;
 		for (int i = 0; i < spliceMarkers.Count; i++)
 		{
 			Wedge wedge = spliceMarkers[i];
-			wedge.fromAngle = (float)i * num + num2 / 2;
-			wedge.toAngle = (float)(i + 1) * num - num2 / 2;
+			wedge.fromAngle = i * markerDegrees + spacingDegrees / 2;
+			wedge.toAngle = (i + 1) * markerDegrees - spacingDegrees / 2;
 			wedge.radius = ring.radius - ringSpacing;
 			wedge.innerRadius = wedge.radius - spliceThickness;
 			wedge.transform.position = ring.transform.position;
@@ -493,11 +455,10 @@ public class CursorController : MonoBehaviour, IColorizable
 		}
 		set
 		{
-			CursorController cursorController = this;
 			// Clamped to the marker count, so Redraw's index comparisons never exceed the wedges
 			// that exist.
 			_splicesRemaining = Mathf.Clamp(value, 0, spliceMarkers.Count);
-			cursorController.Redraw();
+			Redraw();
 		}
 	}
 
@@ -509,9 +470,8 @@ public class CursorController : MonoBehaviour, IColorizable
 		}
 		set
 		{
-			CursorController cursorController = this;
 			_splicesAvailable = Mathf.Clamp(value, 0, spliceMarkers.Count);
-			cursorController.Redraw();
+			Redraw();
 		}
 	}
 
@@ -523,9 +483,8 @@ public class CursorController : MonoBehaviour, IColorizable
 		}
 		set
 		{
-			CursorController cursorController = this;
 			_spliceThickness = value;
-			cursorController.Redraw();
+			Redraw();
 		}
 	}
 
@@ -537,9 +496,8 @@ public class CursorController : MonoBehaviour, IColorizable
 		}
 		set
 		{
-			CursorController cursorController = this;
 			_ringSpacing = value;
-			cursorController.Redraw();
+			Redraw();
 		}
 	}
 
@@ -551,9 +509,8 @@ public class CursorController : MonoBehaviour, IColorizable
 		}
 		set
 		{
-			CursorController cursorController = this;
 			_spliceSpacing = value;
-			cursorController.Redraw();
+			Redraw();
 		}
 	}
 }
