@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using UnityScript.Lang;
 /// <summary>
 /// Emits particles for one second at random intervals, but only while the parent's renderer is
 /// visible.

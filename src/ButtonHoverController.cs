@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Hash = Boo.Lang.Hash;
+using System.Collections;
 
 [Serializable]
 public class ButtonHoverController : MonoBehaviour
@@ -25,7 +25,7 @@ public class ButtonHoverController : MonoBehaviour
 		if (!this.isAnimating)
 		{
 			this.isAnimating = true;
-			Hash args = new Hash();
+			Hashtable args = new Hashtable();
 			args.Add("path", new Vector3[] {startingPosition, startingPosition + bounceOffset, startingPosition});
 			args.Add("time", bounceTime);
 			args.Add("oncomplete", "DoneHoverEffect");

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using SteamPlatform;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class HudPlayer : Hud
@@ -56,7 +54,7 @@ public class HudPlayer : Hud
 				{
 					// Floaters block the win unless the managers' allowVictoryWithFloaters
 					// property is true.
-					if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(Managers.GetInstance(), "allowVictoryWithFloaters")))
+					if (((Splice)Managers.GetInstance()).allowVictoryWithFloaters)
 					{
 						StartCoroutine(Win());
 					}
@@ -78,7 +76,7 @@ public class HudPlayer : Hud
 		}
 
 		StartCoroutine(base.UpdateHud());
-		return UnityRuntimeServices.EmptyEnumerator;
+		return new ArrayList().GetEnumerator();
 	}
 
 	public override void HandleSplicesExhaustedPopup(int count)
@@ -146,7 +144,7 @@ public class HudPlayer : Hud
 		Splice.FadePrimitives(targetSimulation.gameObject, 0, 0.5f);
 		tooltip.gameObject.SetActiveRecursively(false);
 		Splice.Levels.CompleteLevel(currentLevel, simulation.spliceCount);
-		yield return new WaitForSeconds((float) 1);
+		yield return new WaitForSeconds(1);
 
 		if (PlatformManager.Stats.isInitialized)
 		{
@@ -283,7 +281,7 @@ public class HudPlayer : Hud
 
 							Splice.Music.PlayLevelComplete(LevelCompleteSoundType.SEQUENCE);
 
-							UnityRuntimeServices.Invoke(seqCompleteAni, "Animate", new object[0], typeof(MonoBehaviour));
+							seqCompleteAni.StartCoroutine(seqCompleteAni.Animate());
 
 							yield return Splice.Display.StartCoroutine(Splice.Display.SetCameraSpeed(0.007f, 2.5f));
 
@@ -328,7 +326,7 @@ public class HudPlayer : Hud
 							else
 							{
 								Splice.Slides.ViewSlide(simulationSlide, true);
-								yield return new WaitForSeconds((float) 1);
+								yield return new WaitForSeconds(1);
 								Activate();
 							}
 
@@ -407,7 +405,7 @@ public class HudPlayer : Hud
 		else
 		{
 			Slide gameOverSlide = Splice.Slides.NewSlide(slidePrefab, simulationSlide.id);
-			UnityRuntimeServices.Invoke(gameOverSlide, "Init", new object[] {this}, typeof(MonoBehaviour));
+			gameOverSlide.StartCoroutine(gameOverSlide.Init(this));
 			Splice.Slides.PositionSlides();
 			Splice.Slides.ViewSlide(gameOverSlide, true);
 		}

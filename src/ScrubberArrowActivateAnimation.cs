@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 /// <summary>
 /// Spawns a copy of the arrow that moves from startPosition to endPosition, scales up and fades in,
 /// then destroys it after animationTime.
@@ -38,7 +35,7 @@ public class ScrubberArrowActivateAnimation : MonoBehaviour, IColorizable
 		// ends.
 		UnityEngine.Object.Destroy(newAnimationTarget, animationTime);
 		newAnimationTarget.GetComponentInChildren<Renderer>().material.color = color;
-		Hash positionArgs = new Hash();
+		Hashtable positionArgs = new Hashtable();
 		positionArgs.Add("name", "arrowPositionAnimation-" + newIndex);
 		positionArgs.Add("position", transform.TransformPoint(endPosition));
 		positionArgs.Add("time", animationTime);
@@ -48,7 +45,7 @@ public class ScrubberArrowActivateAnimation : MonoBehaviour, IColorizable
 		Color baseColor = new Color(color.r, color.g, color.b, 0);
 		baseColor.a = 0;
 		newAnimationTarget.GetComponentInChildren<Quad>().SetColor(baseColor);
-		Hash fadeArgs = new Hash();
+		Hashtable fadeArgs = new Hashtable();
 		fadeArgs.Add("name", "arrowFadingAnimation-" + newIndex);
 		fadeArgs.Add("from", baseColor);
 		fadeArgs.Add("to", color);
@@ -59,7 +56,7 @@ public class ScrubberArrowActivateAnimation : MonoBehaviour, IColorizable
 		iTween.ScaleTo(newAnimationTarget, newAnimationTarget.transform.localScale * scaleUp, animationTime);
 		// No yields occur; the coroutine signature only lets it be called through
 		// SendMessage("FireAnimation").
-		return UnityRuntimeServices.EmptyEnumerator;
+		return new ArrayList().GetEnumerator();
 	}
 
 	public virtual void OnPaletteChanged(Palette palette)

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 /// <summary>
 /// Keeps one timeline frame per simulation step up to currentStep, spaced evenly along
 /// selectedLine, and toggles the prev/next arrows.
@@ -50,9 +48,8 @@ public class ScrubberController : MonoBehaviour
 
 	public virtual void Update()
 	{
-		int num = simulation.commandSets.Count + 1;
 		int currentStep = simulation.currentStep;
-		int num2 = Splice.Levels.currentLevel.par + Splice.Levels.currentLevel.perfectOverride;
+		int splicesAvailable = Splice.Levels.currentLevel.par + Splice.Levels.currentLevel.perfectOverride;
 		// New frames are only added at the end; the type of an existing frame is set when it is
 		// created and never recomputed.
 		for (int i = 0; i <= currentStep; i++)
@@ -68,7 +65,7 @@ public class ScrubberController : MonoBehaviour
 				{
 					type = ScrubberFrameType.MUTATE;
 				}
-				else if (simulation.spliceCount > num2)
+				else if (simulation.spliceCount > splicesAvailable)
 				{
 					type = ScrubberFrameType.OVERSPLICE;
 				}
@@ -76,10 +73,10 @@ public class ScrubberController : MonoBehaviour
 			}
 			// With only step 0, the single frame sits at the line end and spans the whole
 			// timeline.
-			Vector3 vector = transform.TransformPoint(Vector3.Lerp(selectedLine.start, selectedLine.end, (currentStep == 0) ? 1 : ((float)i / (float)currentStep)));
+			Vector3 vector = transform.TransformPoint(Vector3.Lerp(selectedLine.start, selectedLine.end, (currentStep == 0) ? 1 : ((float)i / currentStep)));
 			ScrubberFrame scrubberFrame = currentScrubberFrames[i];
 			scrubberFrame.desiredPosition = vector;
-			scrubberFrame.targetLength = ((currentStep == 0) ? timelineLength : (timelineLength / (float)currentStep));
+			scrubberFrame.targetLength = ((currentStep == 0) ? timelineLength : (timelineLength / currentStep));
 			if (i == 0 && currentStep != 0)
 			{
 				// The initial frame is drawn with no line when there are later steps, so n steps
@@ -94,9 +91,9 @@ public class ScrubberController : MonoBehaviour
 		while (currentScrubberFrames.Count > currentStep + 1)
 		{
 			int index = currentScrubberFrames.Count - 1;
-			ScrubberFrame scrubberFrame2 = currentScrubberFrames[index];
+			ScrubberFrame lastFrame = currentScrubberFrames[index];
 			currentScrubberFrames.RemoveAt(index);
-			UnityEngine.Object.Destroy(scrubberFrame2.gameObject);
+			UnityEngine.Object.Destroy(lastFrame.gameObject);
 		}
 		// There is no next step when no command sets exist, or when the current step is the last
 		// one.

@@ -1,7 +1,5 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 /// <summary>
 /// One timeline segment. It eases toward its slot and grows its line to targetLength minus the
 /// margin, keeping the texture density constant.
@@ -29,7 +27,7 @@ public class ScrubberFrame : MonoBehaviour, IColorizable
 
 	private float _uvRatio;
 
-	private object _quad;
+	private Quad _quad;
 
 	private float scrollSpeed = 1.83f;
 
@@ -40,8 +38,7 @@ public class ScrubberFrame : MonoBehaviour, IColorizable
 		// nothing.
 		_uvRatio = line.uvTiling.x / Vector2.Distance(line.start, line.end);
 		Vector2 end = line.end;
-		float num = 0f;
-		end.x = num;
+		end.x = 0f;
 		line.end = end;
 		Splice.Colors.Register(this);
 	}
@@ -60,7 +57,7 @@ public class ScrubberFrame : MonoBehaviour, IColorizable
 	public virtual void Update()
 	{
 		transform.position = Vector3.Lerp(transform.position, desiredPosition, smoothing);
-		if ((bool)line)
+		if (line)
 		{
 			float x = margin;
 			Vector2 start = line.start;
@@ -77,9 +74,9 @@ public class ScrubberFrame : MonoBehaviour, IColorizable
 			Vector2 uvTiling = line.uvTiling;
 			uvTiling.x = x3;
 			line.uvTiling = uvTiling;
-			float num = Time.time * scrollSpeed;
+			float offset = Time.time * scrollSpeed;
 			// Writes sharedMaterial, so every line using this material scrolls together.
-			line.renderer.sharedMaterial.mainTextureOffset = new Vector2(num, 0f);
+			line.renderer.sharedMaterial.mainTextureOffset = new Vector2(offset, 0f);
 			// Hidden when the margin reaches or passes the end, which happens for targetLength 0
 			// on the initial frame.
 			line.renderer.enabled = line.start.x < line.end.x;
@@ -88,7 +85,7 @@ public class ScrubberFrame : MonoBehaviour, IColorizable
 
 	public virtual void OnMouseEnter()
 	{
-		RuntimeServices.SetProperty(_quad, "color", _hoverColor);
+		_quad.color = _hoverColor;
 		Sfx sfx = Splice.Sfx.PlaySound("UIHover");
 		if(sfx)
 			sfx.ApplyEffect(new RandomPitchEffect(0.7f, 1.3f));
@@ -96,7 +93,7 @@ public class ScrubberFrame : MonoBehaviour, IColorizable
 
 	public virtual void OnMouseExit()
 	{
-		RuntimeServices.SetProperty(_quad, "color", Color.white);
+		_quad.color = Color.white;
 	}
 
 	public virtual void OnMouseDown()
