@@ -73,9 +73,9 @@ public class ScrubberController : MonoBehaviour
 			}
 			// With only step 0, the single frame sits at the line end and spans the whole
 			// timeline.
-			Vector3 vector = transform.TransformPoint(Vector3.Lerp(selectedLine.start, selectedLine.end, (currentStep == 0) ? 1 : ((float)i / currentStep)));
+			Vector3 framePosition = transform.TransformPoint(Vector3.Lerp(selectedLine.start, selectedLine.end, (currentStep == 0) ? 1 : ((float)i / currentStep)));
 			ScrubberFrame scrubberFrame = currentScrubberFrames[i];
-			scrubberFrame.desiredPosition = vector;
+			scrubberFrame.desiredPosition = framePosition;
 			scrubberFrame.targetLength = ((currentStep == 0) ? timelineLength : (timelineLength / currentStep));
 			if (i == 0 && currentStep != 0)
 			{
@@ -125,33 +125,32 @@ public class ScrubberController : MonoBehaviour
 
 	public virtual ScrubberFrame GetNewFrame(ScrubberFrameType type)
 	{
-		ScrubberFrame scrubberFrame = splicePrefab;
-		ScrubberFrameType scrubberFrameType = type;
-		if (scrubberFrameType == ScrubberFrameType.INITIAL)
+		ScrubberFrame prefab = splicePrefab;
+		if (type == ScrubberFrameType.INITIAL)
 		{
-			scrubberFrame = initialPrefab;
+			prefab = initialPrefab;
 		}
-		else if (scrubberFrameType == ScrubberFrameType.MUTATE)
+		else if (type == ScrubberFrameType.MUTATE)
 		{
-			scrubberFrame = mutatePrefab;
+			prefab = mutatePrefab;
 		}
-		else if (scrubberFrameType == ScrubberFrameType.SPLICE)
+		else if (type == ScrubberFrameType.SPLICE)
 		{
-			scrubberFrame = splicePrefab;
+			prefab = splicePrefab;
 		}
-		else if (scrubberFrameType == ScrubberFrameType.OVERSPLICE)
+		else if (type == ScrubberFrameType.OVERSPLICE)
 		{
-			scrubberFrame = oversplicePrefab;
+			prefab = oversplicePrefab;
 		}
 		else
 		{
-			scrubberFrame = splicePrefab;
+			prefab = splicePrefab;
 		}
 		// New frames spawn at the line end and are then lerped by ScrubberFrame toward their
 		// desiredPosition.
-		ScrubberFrame scrubberFrame2 = (ScrubberFrame)UnityEngine.Object.Instantiate(scrubberFrame, transform.TransformPoint(selectedLine.end), scrubberFrame.transform.rotation);
-		scrubberFrame2.transform.parent = transform;
-		return scrubberFrame2;
+		ScrubberFrame frame = (ScrubberFrame)UnityEngine.Object.Instantiate(prefab, transform.TransformPoint(selectedLine.end), prefab.transform.rotation);
+		frame.transform.parent = transform;
+		return frame;
 	}
 
 	public virtual bool isSpliceStep
