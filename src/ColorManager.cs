@@ -66,7 +66,7 @@ public class ColorManager : Manager
 
 	public override IEnumerator FadeColors()
 	{
-		Palette color = levels[currentPalette];
+		Palette palette = levels[currentPalette];
 		float t = 0;
 		float fadeTime = 6;
 
@@ -79,13 +79,13 @@ public class ColorManager : Manager
 					// Lerping from the material's current colour each frame eases toward the
 					// target rather than moving linearly, so it gets close well before the six
 					// seconds end.
-					cMaterial.LerpColors(color, t/fadeTime);
+					cMaterial.LerpColors(palette, t/fadeTime);
 				}
 			}
 			
 			foreach(IColorizable colorizable in colorizables)
 			{
-				colorizable.OnPaletteChanged(color);
+				colorizable.OnPaletteChanged(palette);
 			}
 			
 			t += Time.deltaTime;
@@ -111,9 +111,9 @@ public class ColorManager : Manager
 	{
 		StopCoroutine("FadeColors");
 		
-		Palette color = levels[currentPalette];
+		Palette palette = levels[currentPalette];
 
-		SetColors(color);
+		SetColors(palette);
 	}
 
 	/// <summary>
@@ -125,8 +125,8 @@ public class ColorManager : Manager
 		StopCoroutine("FadeColors");
 
 		currentPalette = paletteId;
-		Palette color = levels[paletteId];
+		Palette palette = levels[paletteId];
 
-		SetColors(color);
+		SetColors(palette);
 	}
 }

@@ -15,12 +15,10 @@ public class EditorInputHandler : MonoBehaviour
 		node.transform.parent = GameObject.Find("Nodes").transform;
 		node.gameObject.layer = LayerMask.NameToLayer("Default");
 		
-		Transform transform;
 		// Only direct children are moved to the Default layer, not deeper descendants.
-		foreach(Transform transform_ in node.transform)
+		foreach(Transform child in node.transform)
 		{
-			transform = transform_ as Transform;
-			transform.gameObject.layer = LayerMask.NameToLayer("Default");
+			child.gameObject.layer = LayerMask.NameToLayer("Default");
 		}
 		
 		simulation.SpliceStart(node);

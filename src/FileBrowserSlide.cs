@@ -41,9 +41,8 @@ public class FileBrowserSlide : Slide
     }
 
     public virtual void FileSelected(FileListItem item) {
-        FileBrowserSlide self = this;
         // Parses the file from disk for the preview; it is parsed again when Load is pressed.
-        preview.LoadLevel(self.GetLevelForItem(item));
+        preview.LoadLevel(GetLevelForItem(item));
 
         fileList.SelectListItem(item);
 
@@ -51,17 +50,16 @@ public class FileBrowserSlide : Slide
     }
     
     public override void ButtonClicked(HudButton button) {
-        FileBrowserSlide self = this;
         switch (button.type) {
             case "Load":
                 // Listeners get the name before the level loads into the simulation.
-                self.SendFilenameToListeners(fileList.SelectedItem.simplename);
-                Splice.Slides.simulationSlide.LoadLevel(self.GetLevelForItem(fileList.SelectedItem), true);
-                self.ShowSimulation();
+                SendFilenameToListeners(fileList.SelectedItem.simplename);
+                Splice.Slides.simulationSlide.LoadLevel(GetLevelForItem(fileList.SelectedItem), true);
+                ShowSimulation();
                 break;
 
             case "Cancel":
-                self.ShowSimulation();
+                ShowSimulation();
                 break;
         }
     }

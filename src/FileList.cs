@@ -24,12 +24,12 @@ public class FileList : MonoBehaviour
 	{
 		// Register and Unregister each build a new delegate; removal relies on delegates to the
 		// same method and target comparing equal.
-		this.scrollbar.Register(new Scrollbar.ScrollListener(this.OnScroll));
+		this.scrollbar.Register(this.OnScroll);
 	}
 	
 	public virtual void OnDestroy()
 	{
-		this.scrollbar.Unregister(new Scrollbar.ScrollListener(this.OnScroll));
+		this.scrollbar.Unregister(this.OnScroll);
 	}
 
 	public virtual void LoadFiles(string directory)

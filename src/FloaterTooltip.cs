@@ -118,8 +118,8 @@ public class FloaterTooltip : MonoBehaviour
 		{
 			// Writes base-26 digits in the key, most significant first; 27 becomes "BB" and 0
 			// becomes "A".
-			result = (this.hashkey[(number % this.hashkey.Length)]) + result;
-			number = (int)((number / this.hashkey.Length));
+			result = this.hashkey[number % this.hashkey.Length] + result;
+			number /= this.hashkey.Length;
 			if (number <= 0)
 				break;
 		}

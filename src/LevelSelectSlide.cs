@@ -176,15 +176,15 @@ public class LevelSelectSlide : Slide
     /// Builds a random permutation by picking and removing characters one at a time, so every
     /// character is used exactly once.
     /// </summary>
-    private string Scramble(string @string)
+    private string Scramble(string word)
     {
         var result = string.Empty;
-        var i = @string.Length;
+        var i = word.Length;
         while (--i >= 0)
         {
-            var randomIndex = Random.Range(0, @string.Length);
-            result += @string.Substring(randomIndex, 1);
-            @string = @string.Remove(randomIndex, 1);
+            var randomIndex = Random.Range(0, word.Length);
+            result += word.Substring(randomIndex, 1);
+            word = word.Remove(randomIndex, 1);
         }
         return result;
     }

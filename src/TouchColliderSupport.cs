@@ -43,7 +43,7 @@ public class TouchColliderSupport : MonoBehaviour
 
 	private void _checkTouchDown(string @event)
 	{
-		RaycastHit hit = new RaycastHit();
+		RaycastHit hit;
 		// Only colliders on the chosen layers are hit, and the message goes to the nearest one;
 		// objects without the handler are skipped silently.
 		if (Physics.Raycast(this._ray, out hit, float.PositiveInfinity, this.layer))
