@@ -91,7 +91,7 @@ public class DisplayManager : Manager
 		Bgm bgm = Splice.Music.GetBgm();
 		AudioSource source = null;
 		if(bgm != null)
-			source = Splice.Music.GetBgm().source;
+			source = bgm.source;
 
 
 		// A negative seek timer means not seeking; pitch then eases back toward 1 at

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityScript.Lang;
 using System.Collections;
 
 [System.Serializable]
@@ -54,9 +53,8 @@ public class EpiloguEditorAnimation : MonoBehaviour {
 		// The collider is widened by 2 while hovered so the pointer stays on it as the buttons
 		// swing; ButtonExit puts the saved width back.
 		defaultBoxSizeX = boxCollider.size.x;
-		float widenedSizeX = boxCollider.size.x + 2;
 		Vector3 size = boxCollider.size;
-		size.x = widenedSizeX;
+		size.x = boxCollider.size.x + 2;
 		boxCollider.size = size;
 		
 		MoveButtons(buttonType);
@@ -94,7 +92,7 @@ public class EpiloguEditorAnimation : MonoBehaviour {
 		int startingPoint = 1;
 		// When both buttons sit at z 0 the midpoint falls back to 0.5 so the path still swings out
 		// of the plane.
-		float midWayPointZ = default(float);
+		float midWayPointZ;
 		
 		if (epiloguePosition.z == 0 && editorPosition.z == 0)
 			midWayPointZ = 0.5f;
@@ -104,26 +102,26 @@ public class EpiloguEditorAnimation : MonoBehaviour {
 		// The hovered button swings toward negative z and the other toward positive z, both ending
 		// 1 unit out.
 		if (buttonType == 0) {
-			epilogueRoute = (Vector3[]) new Array(new object[]{
+			epilogueRoute = new Vector3[] {
 				epiloguePosition, 
 				this.DrawVector3(epilogueDefaultPosition, -midWayPointZ), 
-				this.DrawVector3(epilogueDefaultPosition, -startingPoint) }).ToBuiltin(typeof(Vector3));
+				this.DrawVector3(epilogueDefaultPosition, -startingPoint) };
 
-			editorRoute = (Vector3[]) new Array(new object[]{
+			editorRoute = new Vector3[] {
 				editorPosition, 
 				this.DrawVector3(editorDefaultPosition, midWayPointZ), 
-				this.DrawVector3(editorDefaultPosition, startingPoint) }).ToBuiltin(typeof(Vector3));
+				this.DrawVector3(editorDefaultPosition, startingPoint) };
 		}
 		else if (buttonType == 1) {
-			epilogueRoute = (Vector3[]) new Array(new object[]{
+			epilogueRoute = new Vector3[] {
 				epiloguePosition, 
 				this.DrawVector3(epilogueDefaultPosition, midWayPointZ), 
-				this.DrawVector3(epilogueDefaultPosition, startingPoint) }).ToBuiltin(typeof(Vector3));
+				this.DrawVector3(epilogueDefaultPosition, startingPoint) };
 
-			editorRoute = (Vector3[]) new Array(new object[]{
+			editorRoute = new Vector3[] {
 				editorPosition, 
 				this.DrawVector3(editorDefaultPosition, -midWayPointZ), 
-				this.DrawVector3(editorDefaultPosition, -startingPoint) }).ToBuiltin(typeof(Vector3));
+				this.DrawVector3(editorDefaultPosition, -startingPoint) };
 		}
 		else
 			Debug.Log("Cannot create route due to no button being selected");
@@ -164,9 +162,8 @@ public class EpiloguEditorAnimation : MonoBehaviour {
 		}
 
 		string text;
-		float restoredSizeX = defaultBoxSizeX;
 		Vector3 size = boxCollider.size;
-		size.x = restoredSizeX;
+		size.x = defaultBoxSizeX;
 		boxCollider.size = size;
 		editorButton.layer = LayerMask.NameToLayer("Default");
 		epilogueButton.layer = LayerMask.NameToLayer("Default");
@@ -178,15 +175,15 @@ public class EpiloguEditorAnimation : MonoBehaviour {
 	private void UpdateMoveButtons() {
 		// The return path repeats the default position because an iTween path needs more than two
 		// points.
-		epilogueRoute = (Vector3[]) new Array(new object[]{
+		epilogueRoute = new Vector3[] {
 			epilogueButton.transform.localPosition, 
 			epilogueDefaultPosition, 
-			epilogueDefaultPosition }).ToBuiltin(typeof(Vector3));
+			epilogueDefaultPosition };
 
-		editorRoute = (Vector3[]) new Array(new object[]{
+		editorRoute = new Vector3[] {
 			editorButton.transform.localPosition, 
 			editorDefaultPosition, 
-			editorDefaultPosition }).ToBuiltin(typeof(Vector3));
+			editorDefaultPosition };
 	
 
 		Hashtable epilogueArgs = new Hashtable();

@@ -117,7 +117,7 @@ public class Hud : MonoBehaviour
 	public virtual void UpdateDepthIndicator()
 	{
 		if (!this._mainNodeMap)
-			this._mainNodeMap = (NodeMap)this.simulation.mainNode.GetComponent(typeof(NodeMap)) as NodeMap;
+			this._mainNodeMap = this.simulation.mainNode.GetComponent(typeof(NodeMap)) as NodeMap;
 
 		Vector3 wrappedPosition = this._mainNodeMap.GetPositionRadial(this.simulation.currentDepth, 0);
 		float distance = Vector3.Distance(this._mainNodeMap.transform.position, wrappedPosition);
@@ -149,10 +149,10 @@ public class Hud : MonoBehaviour
 		
 		// A negative depth falls back to the last positive one, so the ring keeps its offset while
 		// fading out.
-		int _sls = this.simulation.currentDepth >= 0 ? this.simulation.currentDepth : this.lastDepth;
-		this.depthIndicator.radius = Mathf.MoveTowards(this.depthIndicator.radius, _sls * this._mainNodeMap.radius, Splice.Display.currentNodeMaxMagnitude / 2);
+		int indicatorDepth = this.simulation.currentDepth >= 0 ? this.simulation.currentDepth : this.lastDepth;
+		this.depthIndicator.radius = Mathf.MoveTowards(this.depthIndicator.radius, indicatorDepth * this._mainNodeMap.radius, Splice.Display.currentNodeMaxMagnitude / 2);
 		// The ring is pushed 0.75 units per depth level along the slide normal.
-		this.depthIndicator.transform.position = this.depthIndicator.transform.position + (((_sls * 0.75f)) * this.simulation.slide.normal);
+		this.depthIndicator.transform.position = this.depthIndicator.transform.position + (indicatorDepth * 0.75f * this.simulation.slide.normal);
 		// Thickness swings between 2 and 4 over time.
 		this.depthIndicator.thickness = 2 + Mathf.PingPong(Time.time, 2);
 	}

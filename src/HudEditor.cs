@@ -107,7 +107,7 @@ public class HudEditor : Hud
 		if(simulation)
 		{
 			spliceCountText.text = string.Format(spliceCountFormat, simulation.totalSpliceCount);
-			filenameText.text = ((!_noCommandSetFlag)?string.Empty:"(!) ")+currentFilename+((!changeFlag)?string.Empty:"*"); 
+			filenameText.text = (_noCommandSetFlag?"(!) ":string.Empty)+currentFilename+(changeFlag?"*":string.Empty); 
 			
 			// The editing buttons are active only at step 0 and toggle only when the step changes.
 			if(_lastStep != simulation.currentStep)
@@ -129,7 +129,7 @@ public class HudEditor : Hud
 	public override bool Validate (Node node)
 	{
 		Ray mouseRay = hudCamera.ScreenPointToRay(Input.mousePosition);
-		RaycastHit hitInfo = new RaycastHit();
+		RaycastHit hitInfo;
 		// A drop over the trash bin, within 100 units of the HUD camera, is rejected.
 		if(trashBin.collider.Raycast(mouseRay, out hitInfo, 100f))
 			return false;

@@ -413,7 +413,7 @@ public class Node : MonoBehaviour, IEnumerable
 	public void PlayDisposeEffect ()
 	{
 		if (destroyPrefab) {
-			UnityEngine.Object.Instantiate (destroyPrefab, transform.position, transform.rotation);
+			Instantiate (destroyPrefab, transform.position, transform.rotation);
 		}
 	}
 

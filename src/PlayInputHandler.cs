@@ -133,7 +133,7 @@ public class PlayInputHandler : InputHandler
 	public virtual Node GetSpliceNodeHover()
 	{
 		Ray ray = Camera.main.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0) ); 
-		RaycastHit hit = new RaycastHit(); 
+		RaycastHit hit;
 		// Only colliders on the SpliceTarget layer count as drop targets.
 		if(Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer( "SpliceTarget" ) ))
 		{

@@ -30,10 +30,10 @@ public class ScrubberArrowActivateAnimation : MonoBehaviour, IColorizable
 		// The current tween count makes the tween names unique, so overlapping clicks do not share
 		// names.
 		int newIndex = iTween.Count();
-		GameObject newAnimationTarget = (GameObject)UnityEngine.Object.Instantiate(animationTargetPrefab, transform.TransformPoint(startPosition), Quaternion.identity);
+		GameObject newAnimationTarget = (GameObject)Instantiate(animationTargetPrefab, transform.TransformPoint(startPosition), Quaternion.identity);
 		// Destruction is scheduled for the length of the move, so the copy disappears as the move
 		// ends.
-		UnityEngine.Object.Destroy(newAnimationTarget, animationTime);
+		Destroy(newAnimationTarget, animationTime);
 		newAnimationTarget.GetComponentInChildren<Renderer>().material.color = color;
 		Hashtable positionArgs = new Hashtable();
 		positionArgs.Add("name", "arrowPositionAnimation-" + newIndex);
@@ -42,7 +42,7 @@ public class ScrubberArrowActivateAnimation : MonoBehaviour, IColorizable
 		iTween.MoveTo(newAnimationTarget, positionArgs);
 		// The copy starts fully transparent, and a quarter of animationTime is spent fading it up
 		// to the palette colour.
-		Color baseColor = new Color(color.r, color.g, color.b, 0);
+		Color baseColor = color;
 		baseColor.a = 0;
 		newAnimationTarget.GetComponentInChildren<Quad>().SetColor(baseColor);
 		Hashtable fadeArgs = new Hashtable();

@@ -93,7 +93,7 @@ public class ScrubberController : MonoBehaviour
 			int index = currentScrubberFrames.Count - 1;
 			ScrubberFrame lastFrame = currentScrubberFrames[index];
 			currentScrubberFrames.RemoveAt(index);
-			UnityEngine.Object.Destroy(lastFrame.gameObject);
+			Destroy(lastFrame.gameObject);
 		}
 		// There is no next step when no command sets exist, or when the current step is the last
 		// one.
@@ -148,7 +148,7 @@ public class ScrubberController : MonoBehaviour
 		}
 		// New frames spawn at the line end and are then lerped by ScrubberFrame toward their
 		// desiredPosition.
-		ScrubberFrame frame = (ScrubberFrame)UnityEngine.Object.Instantiate(prefab, transform.TransformPoint(selectedLine.end), prefab.transform.rotation);
+		ScrubberFrame frame = (ScrubberFrame)Instantiate(prefab, transform.TransformPoint(selectedLine.end), prefab.transform.rotation);
 		frame.transform.parent = transform;
 		return frame;
 	}

@@ -59,20 +59,19 @@ public class ScrubberFrame : MonoBehaviour, IColorizable
 		transform.position = Vector3.Lerp(transform.position, desiredPosition, smoothing);
 		if (line)
 		{
-			float x = margin;
 			Vector2 start = line.start;
-			start.x = x;
+			start.x = margin;
 			line.start = start;
 			// Same frame-based easing factor as the position.
-			float x2 = Mathf.Lerp(line.end.x, targetLength - margin, smoothing);
+			float endX = Mathf.Lerp(line.end.x, targetLength - margin, smoothing);
 			Vector2 end = line.end;
-			end.x = x2;
+			end.x = endX;
 			line.end = end;
 			// Tiling follows the current length, so the texture does not stretch as the line
 			// grows.
-			float x3 = Vector2.Distance(line.start, line.end) * _uvRatio;
+			float tilingX = Vector2.Distance(line.start, line.end) * _uvRatio;
 			Vector2 uvTiling = line.uvTiling;
-			uvTiling.x = x3;
+			uvTiling.x = tilingX;
 			line.uvTiling = uvTiling;
 			float offset = Time.time * scrollSpeed;
 			// Writes sharedMaterial, so every line using this material scrolls together.

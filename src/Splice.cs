@@ -137,8 +137,8 @@ public class Splice : Managers {
 			case "Mutate":
 				lvlSelectSlide = Slides.currentSlide as LevelSelectSlide;
 				int mutate = lvlSelectSlide.sequence.id + 1;
-				int n2 = lvlSelectSlide.id;
-				lvlSelectSlide = Slides.ViewSlide(n2 + 1, true, slidesList) as LevelSelectSlide;
+				int slideId = lvlSelectSlide.id;
+				lvlSelectSlide = Slides.ViewSlide(slideId + 1, true, slidesList) as LevelSelectSlide;
 				Sequence sequence = Levels.GetSequence(mutate);
 				// A missing next sequence ends the game only if the cloud flag GameFinished is 1;
 				// otherwise nothing is built for it.
@@ -149,23 +149,23 @@ public class Splice : Managers {
 					Slide slide = Slides.NewSlide((Platform.defaultBuildType == BuildType.Demo) ? "DemoOver"
 									: (slidesList == Slides.epilogueSlides) ? "EpilogueOver"
 									: "GameOver");
-					Slides.InsertSlide(slide, n2 + 1, slidesList);
+					Slides.InsertSlide(slide, slideId + 1, slidesList);
 					Slides.PositionSlides();
 					Slides.ViewSlide(slide, true);
 				}
 				else if(sequence != null) {
-					// ViewSlide returned nothing castable at n2 + 1, so the level-select slide for
+					// ViewSlide returned nothing castable at slideId + 1, so the level-select slide for
 					// the next sequence is built on demand.
 					if(!lvlSelectSlide) {
 						lvlSelectSlide = Slides.NewLevelSelectSlide(sequence);
-						Slides.InsertSlide(lvlSelectSlide, n2 + 1, slidesList);
+						Slides.InsertSlide(lvlSelectSlide, slideId + 1, slidesList);
 						Slides.PositionSlides();
 					}
 					if(sequence.title != null && sequence.title != "") {
 						titleSlide = Slides.NewSlide("Title") as TitleSlide;
 						// The title slide is placed half a step past the current slide, between it
 						// and the next level-select slide.
-						titleSlide.helixPosition = n2 + 0.5f;
+						titleSlide.helixPosition = slideId + 0.5f;
 						titleSlide.SetText(sequence.title);
 						Slides.SetSlidePosition(titleSlide, titleSlide.helixPosition);
 						this.StartCoroutine(SlideThroughTitleSlide(titleSlide, lvlSelectSlide));
@@ -425,10 +425,10 @@ public class Splice : Managers {
 			if(Application.isEditor || Platform.buildType == BuildType.Internal || (Platform.buildType == BuildType.Beta && devShortCutsOn)) {
 				if(Input.GetKey(KeyCode.LeftControl) && Input.GetKey(KeyCode.Alpha1)) {
 					for(int j = 0; j < Levels.sequences.Count; j++) {
-						Sequence sequence = Levels.sequences[j] as Sequence;
+						Sequence sequence = Levels.sequences[j];
 						sequence.SetAvailable(true);
 						for(int i = 0; i < sequence.levels.Count; i++) {
-							Level level = sequence.levels[i] as Level;
+							Level level = sequence.levels[i];
 							level.SetAvailable(true);
 						}
 					}

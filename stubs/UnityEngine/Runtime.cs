@@ -1,5 +1,4 @@
-// Stand-in for the UnityScript runtime that two of the scripts use: UnityScript.Lang.Array.
-using System;
+// Stand-in for the UnityScript runtime's UnityScript.Lang.Array, which CreditRoll uses.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,12 +17,6 @@ namespace UnityScript.Lang {
 		public object this[int index] { get => items[index]; set => items[index] = value; }
 		public int Push(object value) { items.Add(value); return items.Count; }
 		public int push(object value) => Push(value);
-		/// <summary>A typed System.Array of the items.</summary>
-		public System.Array ToBuiltin(Type type) {
-			System.Array a = System.Array.CreateInstance(type, items.Count);
-			for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
-			return a;
-		}
 		public IEnumerator GetEnumerator() => items.GetEnumerator();
 	}
 }
