@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules under the jobs, through the game's own objects in a started session: splices and
+/// The rules the game rests on, through the game's own objects in a started session: splices and
 /// their history, mutations, floaters, the level files, the level manager, the win against par
 /// and the build-type branches. Trees are written as shapes: a type letter (N NORMAL, G GROW,
 /// S SPLIT, K KILL) with "(left right)" when it has children, "." for an empty side.

@@ -80,8 +80,6 @@ namespace UnityEngine {
 		double playedAt = double.NaN;
 		public void Play() => playedAt = Engine.time;
 		public void Play(ulong delay) => Play();
-		public void Stop() => playedAt = double.NaN;
-		public bool isPlaying => !double.IsNaN(playedAt) && !(clip is null) && (loop || Engine.time - playedAt < clip.length);
 	}
 
 	public class AudioListener : Behaviour {

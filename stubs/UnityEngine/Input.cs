@@ -38,9 +38,7 @@ namespace UnityEngine {
 		public static bool GetKeyDown(KeyCode key) => key >= KeyCode.Mouse0 ? down[key - KeyCode.Mouse0] : keysDown.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => key >= KeyCode.Mouse0 ? up[key - KeyCode.Mouse0] : keysUp.Contains(key);
 		/// <summary>Unity's key names of the letters the scripts read: "a" ... "z".</summary>
-		public static bool GetKey(string name) => GetKey(KeyByName(name));
 		public static bool GetKeyDown(string name) => GetKeyDown(KeyByName(name));
-		public static bool GetKeyUp(string name) => GetKeyUp(KeyByName(name));
 
 		public static bool GetButton(string buttonName) => Keys(buttonName).Any(GetKey);
 		public static bool GetButtonDown(string buttonName) => Keys(buttonName).Any(GetKeyDown);

@@ -9,7 +9,6 @@ namespace UnityEngine {
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
 		public static float Abs(float f) => Math.Abs(f);
-		public static int Abs(int i) => Math.Abs(i);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
@@ -37,7 +36,6 @@ namespace UnityEngine {
 		public static Vector2 one => new Vector2(1, 1);
 		public static Vector2 right => new Vector2(1, 0);
 		public static float Distance(Vector2 a, Vector2 b) => (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
-		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
 	}
@@ -85,8 +83,6 @@ namespace UnityEngine {
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.999999E-11f;
-		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 		public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
 		public override int GetHashCode() => HashCode.Combine(x, y, z);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
@@ -229,10 +225,8 @@ namespace UnityEngine {
 
 	/// <summary>Deterministic: the same seed gives the same sequence (Engine.Reset seeds 0).</summary>
 	public static class Random {
-		static int _seed;
 		static System.Random _rng = new System.Random(0);
-		public static int seed { get => _seed; set { _seed = value; _rng = new System.Random(value); } }
-		public static float value => (float)_rng.NextDouble();
+		public static int seed { set { _rng = new System.Random(value); } }
 		public static float Range(float min, float max) => min + (float)_rng.NextDouble() * (max - min);
 		/// <summary>max exclusive.</summary>
 		public static int Range(int min, int max) => max == min ? min : min + (int)Math.Floor(_rng.NextDouble() * (max - min));

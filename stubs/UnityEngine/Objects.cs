@@ -205,11 +205,7 @@ namespace UnityEngine {
 
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-		public Component GetComponent(string type) => gameObject.GetComponent(type);
-		public Component[] GetComponents(Type type) => gameObject.GetComponents(type);
 		public Component[] GetComponentsInChildren(Type type) => gameObject.GetComponentsInChildren(type);
-		public T[] GetComponentsInChildren<T>() where T : class => gameObject.GetComponentsInChildren<T>();
-		public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
 
 		public Renderer renderer => gameObject.renderer;
 		public Collider collider => gameObject.collider;

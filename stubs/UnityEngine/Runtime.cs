@@ -14,7 +14,7 @@ namespace UnityScript.Lang {
 			else this.items.AddRange(items);
 		}
 		public int length => items.Count;
-		public object this[int index] { get => items[index]; set => items[index] = value; }
+		public object this[int index] => items[index];
 		public int Push(object value) { items.Add(value); return items.Count; }
 		public int push(object value) => Push(value);
 		public IEnumerator GetEnumerator() => items.GetEnumerator();
